@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Tutorial : MonoBehaviour {
+
+    public Tutorial()
+    {
+
+    }
+
+}
