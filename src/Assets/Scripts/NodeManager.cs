@@ -539,6 +539,33 @@ public class NodeManager :MonoBehaviour, IMultiplayerManager
         Singleton<MultiplayerController>.Instance.OnLeavePrivateChat(playerId);
     }
 
+    public bool IsRoomInit() { return !string.IsNullOrEmpty(RoomName); }
+
+    public void RequestPrivateChat(string playerId, string receiverId)
+    {
+        root.Emit("requestPrivateChat", (socket, packet, args) => { Debug.Log("[Node] RequestPrivateChat"); }, new object[] { receiverId });
+    }
+
+    public void ResponsePrivateChat(string playerId, string receiverId, bool wannachat)
+    {
+        root.Emit("responsePrivateChat", (socket, packet, args) => { Debug.Log("[Node] ResponsePrivateChat"); }, new object[] { receiverId, wannachat });
+    }
+
+    public void SendPrivateChatMessage(string playerId, string msg, string receiverId)
+    {
+        root.Emit("sendPrivateChatMessage", (socket, packet, args) => { Debug.Log("[Node] SendPrivateChatMessage"); }, new object[] { msg, receiverId });
+    }
+
+    public void SendPrivateChatSticker(string playerId, int sticker, string receiverId)
+    {
+        root.Emit("sendPrivateChatSticker", (socket, packet, args) => { Debug.Log("[Node] SendPrivateChatSticker"); }, new object[] { sticker, receiverId });
+    }
+
+    public void LeavePrivateChat(string playerId, string receiverId)
+    {
+        root.Emit("leavePrivateChat", (socket, packet, args) => { Debug.Log("[Node] LeavePrivateChat"); }, new object[] { receiverId });
+    }
+
     public void LeaveRoom()
     {
         root.Emit("leaveRoom", OnLeaveRoom);

@@ -79,7 +79,7 @@ public class RoomBroadcaster : MonoBehaviour
 		}
 	}
 
-	public void BroadcastGameState(GameState gameState, string playerId)
+	public void BroadcastGameState(GameState gameState, string playerId = null)
 	{
 		foreach (IRoomReceiver current in this.receivers)
 		{
@@ -119,7 +119,7 @@ public class RoomBroadcaster : MonoBehaviour
 		}
 	}
 
-	public void BroadcastGameChatMessage(ChatMessage message, string senderId)
+	public void BroadcastGameChatMessage(ChatMessage message, string senderId = null)
 	{
 		foreach (IRoomReceiver current in this.receivers)
 		{

@@ -1,0 +1,7 @@
+// Stand-in for BestHTTP's JSON namespace: the game only names it in a using.
+namespace BestHTTP.JSON
+{
+    internal static class NamespaceDeclaration
+    {
+    }
+}
