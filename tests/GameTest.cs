@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,6 +17,31 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("WEB_ROOT", null);
         Environment.SetEnvironmentVariable("RANDOM_SEED", "7");
         EngineHost.Reset();
+    }
+
+    protected static void Start(string scene)
+    {
+        Scenes.Register();
+        EngineHost.LoadScene(scene);
+        EngineHost.Run(1f);
+    }
+
+    protected static string Run(string command)
+    {
+        string result = Commands.Run(command);
+        Assert.DoesNotContain("error", result);
+        return result;
+    }
+
+    protected static T Find<T>(string target = null) where T : Component
+    {
+        return (T)Commands.Find(target ?? typeof(T).Name);
+    }
+
+    protected static string TextOf(Text text)
+    {
+        Assert.True(text.gameObject.activeInHierarchy, text.name + " is not shown");
+        return text.text;
     }
 
     public void Dispose()

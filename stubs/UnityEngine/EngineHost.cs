@@ -210,6 +210,8 @@ namespace UnityEngine
             s_Objects.Add(go);
         }
 
+        public static IEnumerable<Component> Components() { return LiveObjects().SelectMany(g => g.m_Components).ToList(); }
+
         internal static IEnumerable<GameObject> LiveObjects()
         {
             for (int i = 0; i < s_Objects.Count; i++)

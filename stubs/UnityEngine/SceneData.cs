@@ -11,6 +11,7 @@ namespace UnityEngine
     internal static class SceneData
     {
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
+        static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         static FieldInfo[] SerializedFields(Type type)
         {
@@ -34,7 +35,7 @@ namespace UnityEngine
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && IsSerializable(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]) || typeof(Delegate).IsAssignableFrom(t.GetGenericArguments()[0]);
             return IsGroup(t) || (t.IsValueType && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly);
         }
 
@@ -144,6 +145,17 @@ namespace UnityEngine
             {
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out Object copy) ? copy : o;
+                case Delegate d when d.Target != null && !d.Method.IsStatic:
+                    object target = Remap(d.Target, map, depth);
+                    if (ReferenceEquals(target, d.Target) && !(d.Target is Object))
+                    {
+                        target = s_MemberwiseClone.Invoke(d.Target, null);
+                        foreach (FieldInfo f in d.Target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                        {
+                            if (f.GetValue(d.Target) is Object captured) f.SetValue(target, Remap(captured, map, depth));
+                        }
+                    }
+                    return Delegate.CreateDelegate(d.GetType(), target, d.Method);
                 case Array a:
                     Array array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) array.SetValue(Remap(a.GetValue(i), map, depth), i);

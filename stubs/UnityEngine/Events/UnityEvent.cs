@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEvent: the listeners the scene wires or the code adds, called in order.
+// Stand-in for Unity's UnityEvent: the listeners the scene wires or the code adds, called in order; Instantiate
+// points a copied listener at the copy of its target.
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +12,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        readonly List<UnityAction> m_Listeners = new List<UnityAction>();
+        [SerializeField] List<UnityAction> m_Listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
 
@@ -26,7 +27,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0>
     {
-        readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
+        [SerializeField] List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
 

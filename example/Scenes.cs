@@ -1,0 +1,161 @@
+// The scene builders: what Unity's scene files would hold for the game's scenes Loading, MainMenu, Game and Admin.
+// Each builds the scene's objects, their project components, the array sizes and prefabs the code uses and the
+// events the scene wires; the engine stand-in's scene data step fills the remaining serialized fields.
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    const int Rooms = 6;
+
+    public static void Register()
+    {
+        EngineHost.RegisterScene("Loading", Loading);
+        EngineHost.RegisterScene("MainMenu", MainMenu);
+        EngineHost.RegisterScene("Game", Game);
+        EngineHost.RegisterScene("Admin", Admin);
+    }
+
+    static void Loading()
+    {
+        Build.Add<Loading>("Loading");
+        Profile();
+        Build.Add<PrivacyGUI>("PrivacyGUI");
+        Build.Add<InitializeUGS>("InitializeUGS");
+        Build.Add<EventSystem>("EventSystem");
+    }
+
+    static void MainMenu()
+    {
+        MainMenu menu = Build.Add<MainMenu>("MainMenu");
+        Transform t = menu.transform;
+        menu.m_DailyRewardGUI = new MainMenu.DailyRewardGUI
+        {
+            panel_anim = Build.Panel("panel_anim", t, null, menu.OnPanelRewardClose),
+            coinsText = Build.Many<Text>("coinsText", 7, t),
+            ticketsText = Build.Many<Text>("ticketsText", 7, t),
+            dayIndicators = Build.Objs("dayIndicator", 7, t),
+            difuminators = Build.Objs("difuminator", 7, t)
+        };
+        menu.m_FreeTicketsButton = Build.Add<Button>("m_FreeTicketsButton", t).gameObject;
+        menu.m_OnlineGUI = new MainMenu.OnlineGUI { offlineText = Build.Label("offlineText", "No connection: offline mode", t, false).gameObject };
+        Transform roomTypes = Build.Add<ToggleGroup>("RoomTypeToggleGroup", t).transform;
+        menu.m_PrivateRoomsGUI = new MainMenu.PrivateRoomsGUI
+        {
+            dialogPasswordInputField = Build.Add<InputField>("dialogPasswordInputField", t),
+            roomTypes = Build.Many<Toggle>("roomType", 3, roomTypes)
+        };
+        foreach (Toggle roomType in menu.m_PrivateRoomsGUI.roomTypes)
+        {
+            roomType.group = roomTypes.GetComponent<ToggleGroup>();
+            Build.OnChange(roomType.onValueChanged, () => menu.OnPrivateRoomTypeChange(0));
+        }
+        Build.OnChange(menu.m_PrivateRoomsGUI.dialogPasswordInputField.onValueChanged, menu.OnPrivateRoomPasswordChange);
+        ScrollRooms scrollRooms = Build.Add<ScrollRooms>("ScrollRooms");
+        scrollRooms.rooms = Build.Many<ScrollRoom>("ScrollRoom", Rooms, scrollRooms.transform);
+        foreach (ScrollRoom room in scrollRooms.rooms)
+        {
+            room.locked = Build.Add<Button>("locked", room.transform);
+            room.unlocked = Build.Add<Button>("unlocked", room.transform);
+            room.locked.gameObject.AddComponent<Image>();
+            room.unlocked.gameObject.AddComponent<Image>();
+        }
+        Profile();
+        Economic();
+        Build.Add<ZodiacGUI>("ZodiacGUI");
+        Sound();
+        Build.Add<RateFeedbackGUI>("RateFeedbackGUI");
+        Build.Add<PrivacyGUI>("PrivacyGUI");
+        Build.Add<EventSystem>("EventSystem");
+    }
+
+    static void Admin()
+    {
+    }
+
+    static ProfileGUI Profile()
+    {
+        ProfileGUI profile = Build.Add<ProfileGUI>("ProfileGUI");
+        GameObject prefab = Build.Prefab("AvatarToggle");
+        AvatarToggle avatar = prefab.AddComponent<AvatarToggle>();
+        avatar.toggle = Build.Add<Toggle>("toggle", prefab.transform);
+        Build.OnChange(avatar.toggle.onValueChanged, avatar.OnValueChange);
+        profile.avatarTogglePrefab = prefab;
+        profile.signs = Build.Assets<Texture2D>("sign", 12);
+        profile.birthdayDay = Build.Add<Dropdown>("birthdayDay", profile.transform);
+        profile.birthdayMonth = Build.Add<Dropdown>("birthdayMonth", profile.transform);
+        Build.OnChange(profile.birthdayDay.onValueChanged, profile.OnBirthdayChange);
+        Build.OnChange(profile.birthdayMonth.onValueChanged, profile.OnBirthdayChange);
+        profile.dialogPlayerNameInputField = Build.Add<InputField>("dialogPlayerNameInputField", profile.transform);
+        Build.OnChange(profile.dialogPlayerNameInputField.onValueChanged, profile.OnPlayerNameChange);
+        return profile;
+    }
+
+    static EconomicGUI Economic()
+    {
+        EconomicGUI economic = Build.Add<EconomicGUI>("EconomicGUI");
+        Transform t = economic.transform;
+        economic.m_CurrenciesGUI = new EconomicGUI.CurrenciesGUI
+        {
+            panelCoins_anim = Build.Panel("panelCoins", t, null, economic.ClosePanelCoins),
+            panelTickets_anim = Build.Panel("panelTickets", t, null, economic.ClosePanelTickets),
+            panelEnergy_anim = Build.Panel("panelEnergy", t, null, economic.ClosePanelEnergy),
+            panelKeys_anim = Build.Panel("panelKeys", t, null, economic.ClosePanelKeys)
+        };
+        EconomicGUI.CurrenciesGUI currencies = economic.m_CurrenciesGUI;
+        currencies.panelCoins = currencies.panelCoins_anim.gameObject;
+        currencies.panelTickets = currencies.panelTickets_anim.gameObject;
+        currencies.panelEnergy = currencies.panelEnergy_anim.gameObject;
+        currencies.panelKeys = currencies.panelKeys_anim.gameObject;
+        economic.m_LimitedTimeDealGUI = new EconomicGUI.LimitedTimeDealGUI
+        {
+            panel_anim = Build.Panel("limitedTimeDealPanel", t, null, economic.ClosePanelLimitedTimeOffer),
+            dealButton = Build.Add<GEAnim>("dealButton", t, false)
+        };
+        economic.m_LimitedTimeDealGUI.panel = economic.m_LimitedTimeDealGUI.panel_anim.gameObject;
+        economic.m_SettingsGUI = new EconomicGUI.SettingsGUI
+        {
+            panel_anim = Build.Panel("settingsPanel", t, null, economic.ClosePanelSettings),
+            musicScrollbar = Build.Add<Scrollbar>("musicScrollbar", t),
+            soundsScrollbar = Build.Add<Scrollbar>("soundsScrollbar", t),
+            offlineDropdown = Build.Add<Dropdown>("offlineDropdown", t),
+            offlineOnly = Build.Add<Toggle>("offlineOnly", t),
+            norepeatNumbersToggle = Build.Add<Toggle>("norepeatNumbersToggle", t)
+        };
+        EconomicGUI.SettingsGUI settings = economic.m_SettingsGUI;
+        settings.panel = settings.panel_anim.gameObject;
+        Build.OnChange(settings.musicScrollbar.onValueChanged, economic.OnSettingsMusicValueChange);
+        Build.OnChange(settings.soundsScrollbar.onValueChanged, economic.OnSettingsSoundsValueChange);
+        Build.OnChange(settings.offlineDropdown.onValueChanged, economic.OnOfflineVelocityChange);
+        Build.OnChange(settings.offlineOnly.onValueChanged, economic.OnOfflineOnlyChange);
+        Build.OnChange(settings.norepeatNumbersToggle.onValueChanged, economic.OnNoRepeatnumbersChange);
+        economic.m_CollectionablesGUI = new EconomicGUI.CollectionablesGUI
+        {
+            panel_anim = Build.Panel("collectionsPanel", t, null, economic.ClosePanelCollections),
+            buttonGEAnim = Build.Add<GEAnim>("collectionsButton", t, false),
+            blackItemsRawImage = Build.Many<RawImage>("blackItem", 8, t, false),
+            itemsRawImage = Build.Many<RawImage>("item", 8, t, false)
+        };
+        economic.m_CollectionablesGUI.panel = economic.m_CollectionablesGUI.panel_anim.gameObject;
+        economic.m_ObjectivesGUI = new EconomicGUI.ObjectivesGUI
+        {
+            panel_anim = Build.Panel("objectivesPanel", t, null, economic.ClosePanelObjectives),
+            buttonGEAnim = Build.Add<GEAnim>("objectivesButton", t, false)
+        };
+        economic.m_ObjectivesGUI.panel = economic.m_ObjectivesGUI.panel_anim.gameObject;
+        economic.m_FriendsGUI = new EconomicGUI.FriendsGUI { panel_anim = Build.Panel("friendsPanel", t, null, economic.ClosePanelFriends) };
+        economic.m_FriendsGUI.panel = economic.m_FriendsGUI.panel_anim.gameObject;
+        economic.m_LeaderboardGUI = new EconomicGUI.LeaderboardGUI
+        {
+            panel_anim = Build.Panel("leaderboardPanel", t, economic.OnFinishOpenPanelLeaderboardLoadLeaderboards, economic.ClosePanelLeaderboard)
+        };
+        economic.m_LeaderboardGUI.panel = economic.m_LeaderboardGUI.panel_anim.gameObject;
+        return economic;
+    }
+
+    static SoundController Sound()
+    {
+        return Build.Add<SoundController>("SoundController");
+    }
+}
