@@ -201,7 +201,7 @@ namespace UnityEngine
                 if (shown != null) sb.Append("  [").Append(c.GetType().Name).Append(": ").Append(shown).Append(']');
             }
             sb.Append('\n');
-            foreach (Transform child in t.m_Children.ToList()) Describe(child, depth + 1, sb);
+            foreach (Transform child in t.m_Children.OrderByDescending(c => c.localPosition.y).ToList()) Describe(child, depth + 1, sb);
         }
 
         internal static void Register(GameObject go)

@@ -399,7 +399,7 @@ public class Card75 : Card
                     var cellsRow = 0;
                     for (var j = 0; j < 5; j++)
                     {
-                        if ((j == 2 && i == 2))
+                        if ((j == 2 && x == 2))
                         {
                             continue;
                         }
