@@ -38,8 +38,6 @@ namespace UnityEngine
     {
         readonly string m_Text;
 
-        public TextAsset() : this("") { }
-
         public TextAsset(string text) { m_Text = text; }
 
         public string text { get { return m_Text; } }

@@ -132,7 +132,7 @@ namespace UnityEngine
                 if (mb.m_Destroyed || mb.m_Started || !mb.m_Awoken || !mb.isActiveAndEnabled) continue;
                 mb.m_Started = true;
                 object r = Call(mb, "Start");
-                if (r is IEnumerator routine) StartCoroutine(mb, routine, null);
+                if (r is IEnumerator routine) StartCoroutine(mb, routine);
             }
             foreach (MonoBehaviour mb in LiveBehaviours())
             {
@@ -266,7 +266,7 @@ namespace UnityEngine
                     else
                     {
                         if (mb.m_OnEnableCalled) CallDisable(mb);
-                        StopCoroutines(mb, co => true);
+                        StopCoroutines(mb);
                     }
                 }
             }
@@ -327,7 +327,7 @@ namespace UnityEngine
             {
                 if (mb.m_OnEnableCalled) CallDisable(mb);
                 if (mb.m_Awoken) Call(mb, "OnDestroy");
-                StopCoroutines(mb, co => true);
+                StopCoroutines(mb);
                 CancelInvoke(mb, null);
             }
             c.m_Destroyed = true;
@@ -378,11 +378,6 @@ namespace UnityEngine
             s_Invokes.RemoveAll(e => e.Owner == (object)mb && (method == null || e.Method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return s_Invokes.Any(e => e.Owner == (object)mb && e.Method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry e in s_Invokes.OrderBy(i => i.Time).ToList())
@@ -405,7 +400,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!mb.m_GameObject.activeInHierarchy)
@@ -413,15 +408,15 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine(mb, routine, methodName);
+            var co = new Coroutine(mb, routine);
             s_Coroutines.Add(co);
             Step(co);
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour mb, Func<Coroutine, bool> which)
+        internal static void StopCoroutines(MonoBehaviour mb)
         {
-            foreach (Coroutine co in s_Coroutines.Where(c => c.m_Owner == (object)mb && which(c)).ToList())
+            foreach (Coroutine co in s_Coroutines.Where(c => c.m_Owner == (object)mb).ToList())
             {
                 co.m_Done = true;
                 s_Coroutines.Remove(co);
@@ -495,7 +490,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -517,7 +512,6 @@ namespace UnityEngine
                 m_Loading = loading;
             }
             copy.name = source.name + "(Clone)";
-            if (parent != null) copy.transform.SetParentSilently(parent);
             Sync(copy);
             return map[original];
         }
@@ -526,8 +520,6 @@ namespace UnityEngine
         {
             var go = new GameObject(source.name);
             go.m_ActiveSelf = source.m_ActiveSelf;
-            go.tag = source.tag;
-            go.layer = source.layer;
             map[source] = go;
             map[source.transform] = go.transform;
             SceneData.CopyFields(source.transform, go.transform, map);

@@ -14,9 +14,6 @@ namespace UnityEngine
         internal int m_Order;
         RectTransform m_Transform;
 
-        public string tag = "Untagged";
-        public int layer;
-
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, new Type[0]) { }
@@ -72,11 +69,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return m_Components.OfType<T>().FirstOrDefault(); }
 
-        public Component GetComponent(Type type) { return m_Components.FirstOrDefault(type.IsInstanceOfType); }
-
         public T[] GetComponents<T>() { return m_Components.OfType<T>().ToArray(); }
-
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
@@ -85,11 +78,6 @@ namespace UnityEngine
             return m_Transform.SelfAndDescendants()
                 .Where(t => includeInactive || t.gameObject.activeInHierarchy)
                 .SelectMany(t => t.gameObject.m_Components.OfType<T>()).ToArray();
-        }
-
-        public static GameObject Find(string name)
-        {
-            return EngineHost.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
     }
 }

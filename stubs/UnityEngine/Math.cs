@@ -1,4 +1,4 @@
-// Stand-in for Unity's math value types: Mathf, Vector2, Vector3, Quaternion, Color and Rect.
+// Stand-in for Unity's math value types: Mathf, Vector2, Vector3, Quaternion and Color.
 using System;
 
 namespace UnityEngine
@@ -78,15 +78,5 @@ namespace UnityEngine
         public static Color white { get { return new Color(1f, 1f, 1f); } }
 
         public override string ToString() { return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")"; }
-    }
-
-    public struct Rect
-    {
-        public float x;
-        public float y;
-        public float width;
-        public float height;
-
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
 
         internal string m_ObjectName { get { return m_Name; } set { m_Name = value; } }
 
-        public int GetInstanceID() { return m_InstanceID; }
-
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public override bool Equals(object other) { return other is Object o ? this == o : (other == null && m_Destroyed); }
@@ -47,12 +45,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             EngineHost.QueueDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            EngineHost.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -83,15 +75,11 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Clone(original, null); }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)EngineHost.Clone(original, parent); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)EngineHost.Clone(original, parent); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Clone(original); }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object copy = EngineHost.Clone(original, null);
+            Object copy = EngineHost.Clone(original);
             GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
             if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
             return copy;

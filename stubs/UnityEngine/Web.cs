@@ -43,9 +43,7 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
-        public string text { get { return m_Bytes == null ? "" : System.Text.Encoding.UTF8.GetString(m_Bytes); } }
         public AssetBundle assetBundle { get { return null; } }
 
         public override bool keepWaiting { get { return false; } }

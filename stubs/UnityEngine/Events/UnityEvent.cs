@@ -16,8 +16,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
 
-        public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
-
         public void Invoke()
         {
             foreach (UnityAction call in m_Listeners.ToArray()) call();
@@ -30,8 +28,6 @@ namespace UnityEngine.Events
         [SerializeField] List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
-
-        public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
 
         public void Invoke(T0 arg0)
         {
