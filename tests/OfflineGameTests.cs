@@ -58,11 +58,17 @@ public class OfflineGameTests : GameTest
 
         Run("call GameGUI.SelectCards 0");
         Assert.Equal(tickets - 1, PlayerController.Instance.GetTickets());
+        EngineHost.Run(2f);
+        Assert.True(Find<GameInfoGUI>("GameInfoGUI/GameInfoGUI").m_Seconds2Start.activeInHierarchy);
         List<GameState> states = PlayUntilEnd("Room75Card0");
 
         Assert.Equal(new[] { GameState.Waiting, GameState.ToLine, GameState.Line, GameState.ToDoubleLine, GameState.DoubleLine, GameState.ToBingo, GameState.Bingo, GameState.EndGame }, states.ToArray());
         GameWinners winners = RoomController.Instance.GetGameWinners();
         Assert.NotEmpty(winners.bingo);
+        Assert.Contains(winners.line.Concat(winners.doubleline).Concat(winners.bingo), id => id.StartsWith("bot"));
+        Assert.Equal(3, Find<RankingGUI>().GetComponentsInChildren<RankingItemGUI>().Length);
+        Assert.True(Find<BingoBallsSlider>().balls[4].gameObject.activeInHierarchy);
+        Assert.NotEqual("", Find<CalledNumbersTable>().calledText.text);
         ChatMessageGUI[] chat = Find<ChatGUI>().m_ChatContent.GetComponentsInChildren<ChatMessageGUI>(true);
         Assert.Contains(chat, message => message.m_ChatMessageText.text.EndsWith(" calls LINE!"));
         EngineHost.Run(3f);
