@@ -16,11 +16,6 @@ namespace BestHTTP.SocketIO
             EngineHost.Resetting += Reset;
         }
 
-        public static IReadOnlyList<(string Event, object[] Args)> Emitted
-        {
-            get { return s_Emitted; }
-        }
-
         public static int Send(string eventName, string json)
         {
             object[] args = new object[0];
