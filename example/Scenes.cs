@@ -30,42 +30,13 @@ public static partial class Scenes
     {
         MainMenu menu = Build.Add<MainMenu>("MainMenu");
         Transform t = menu.transform;
-        menu.m_DailyRewardGUI = new MainMenu.DailyRewardGUI
-        {
-            panel_anim = Build.Panel("panel_anim", t, null, menu.OnPanelRewardClose),
-            coinsText = Build.Many<Text>("coinsText", 7, t),
-            ticketsText = Build.Many<Text>("ticketsText", 7, t),
-            dayIndicators = Build.Objs("dayIndicator", 7, t),
-            difuminators = Build.Objs("difuminator", 7, t)
-        };
+        Menu(menu);
         menu.m_FreeTicketsButton = Build.Add<Button>("m_FreeTicketsButton", t).gameObject;
         menu.m_OnlineGUI = new MainMenu.OnlineGUI { offlineText = Build.Label("offlineText", "No connection: offline mode", t, false).gameObject };
-        Transform roomTypes = Build.Add<ToggleGroup>("RoomTypeToggleGroup", t).transform;
-        menu.m_PrivateRoomsGUI = new MainMenu.PrivateRoomsGUI
-        {
-            dialogPasswordInputField = Build.Add<InputField>("dialogPasswordInputField", t),
-            roomTypes = Build.Many<Toggle>("roomType", 3, roomTypes)
-        };
-        foreach (Toggle roomType in menu.m_PrivateRoomsGUI.roomTypes)
-        {
-            roomType.group = roomTypes.GetComponent<ToggleGroup>();
-            Build.OnChange(roomType.onValueChanged, () => menu.OnPrivateRoomTypeChange(0));
-        }
-        Build.OnChange(menu.m_PrivateRoomsGUI.dialogPasswordInputField.onValueChanged, menu.OnPrivateRoomPasswordChange);
-        ScrollRooms scrollRooms = Build.Add<ScrollRooms>("ScrollRooms");
-        scrollRooms.rooms = Build.Many<ScrollRoom>("ScrollRoom", Rooms, scrollRooms.transform);
-        foreach (ScrollRoom room in scrollRooms.rooms)
-        {
-            room.locked = Build.Add<Button>("locked", room.transform);
-            room.unlocked = Build.Add<Button>("unlocked", room.transform);
-            room.locked.gameObject.AddComponent<Image>();
-            room.unlocked.gameObject.AddComponent<Image>();
-        }
         Profile();
         Economic();
         Build.Add<ZodiacGUI>("ZodiacGUI");
         Sound();
-        Build.Add<RateFeedbackGUI>("RateFeedbackGUI");
         Build.Add<PrivacyGUI>("PrivacyGUI");
         Build.Add<EventSystem>("EventSystem");
     }
@@ -114,30 +85,7 @@ public static partial class Scenes
             dealButton = Build.Add<GEAnim>("dealButton", t, false)
         };
         economic.m_LimitedTimeDealGUI.panel = economic.m_LimitedTimeDealGUI.panel_anim.gameObject;
-        economic.m_SettingsGUI = new EconomicGUI.SettingsGUI
-        {
-            panel_anim = Build.Panel("settingsPanel", t, null, economic.ClosePanelSettings),
-            musicScrollbar = Build.Add<Scrollbar>("musicScrollbar", t),
-            soundsScrollbar = Build.Add<Scrollbar>("soundsScrollbar", t),
-            offlineDropdown = Build.Add<Dropdown>("offlineDropdown", t),
-            offlineOnly = Build.Add<Toggle>("offlineOnly", t),
-            norepeatNumbersToggle = Build.Add<Toggle>("norepeatNumbersToggle", t)
-        };
-        EconomicGUI.SettingsGUI settings = economic.m_SettingsGUI;
-        settings.panel = settings.panel_anim.gameObject;
-        Build.OnChange(settings.musicScrollbar.onValueChanged, economic.OnSettingsMusicValueChange);
-        Build.OnChange(settings.soundsScrollbar.onValueChanged, economic.OnSettingsSoundsValueChange);
-        Build.OnChange(settings.offlineDropdown.onValueChanged, economic.OnOfflineVelocityChange);
-        Build.OnChange(settings.offlineOnly.onValueChanged, economic.OnOfflineOnlyChange);
-        Build.OnChange(settings.norepeatNumbersToggle.onValueChanged, economic.OnNoRepeatnumbersChange);
-        economic.m_CollectionablesGUI = new EconomicGUI.CollectionablesGUI
-        {
-            panel_anim = Build.Panel("collectionsPanel", t, null, economic.ClosePanelCollections),
-            buttonGEAnim = Build.Add<GEAnim>("collectionsButton", t, false),
-            blackItemsRawImage = Build.Many<RawImage>("blackItem", 8, t, false),
-            itemsRawImage = Build.Many<RawImage>("item", 8, t, false)
-        };
-        economic.m_CollectionablesGUI.panel = economic.m_CollectionablesGUI.panel_anim.gameObject;
+        SettingsAndCollections(economic);
         economic.m_ObjectivesGUI = new EconomicGUI.ObjectivesGUI
         {
             panel_anim = Build.Panel("objectivesPanel", t, null, economic.ClosePanelObjectives),
