@@ -1,6 +1,7 @@
 // The scene builders: what Unity's scene files would hold for the game's scenes Loading, MainMenu, Game and Admin.
 // Each builds the scene's objects, their project components, the array sizes and prefabs the code uses and the
 // events the scene wires; the engine stand-in's scene data step fills the remaining serialized fields.
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -19,9 +20,17 @@ public static partial class Scenes
 
     static void Loading()
     {
-        Build.Add<Loading>("Loading");
+        Loading loading = Build.Add<Loading>("Loading");
+        loading.m_NewVersionPopup = Build.Obj("m_NewVersionPopup", loading.transform, false);
+        loading.m_NewVersionEmail = Build.Add<Text>("m_NewVersionEmail", loading.m_NewVersionPopup.transform);
+        loading.m_NewVersionFBPage = Build.Add<Text>("m_NewVersionFBPage", loading.m_NewVersionPopup.transform);
+        loading.m_FacebookPopup = Build.Obj("m_FacebookPopup", loading.transform, false);
+        loading.m_FacebookCloseButton = Build.Obj("m_FacebookCloseButton", loading.m_FacebookPopup.transform);
         Profile();
-        Build.Add<PrivacyGUI>("PrivacyGUI");
+        PrivacyGUI privacy = Build.Add<PrivacyGUI>("PrivacyGUI");
+        privacy.popup = Build.Obj("popup", privacy.transform, false);
+        privacy.adsConsentToggle = Build.Add<Toggle>("adsConsentToggle", privacy.popup.transform);
+        privacy.analyticsConsentToggle = Build.Add<Toggle>("analyticsConsentToggle", privacy.popup.transform);
         Build.Add<InitializeUGS>("InitializeUGS");
         Build.Add<EventSystem>("EventSystem");
     }
@@ -77,17 +86,26 @@ public static partial class Scenes
     static ProfileGUI Profile()
     {
         ProfileGUI profile = Build.Add<ProfileGUI>("ProfileGUI");
+        profile.panel = Build.Obj("panel", profile.transform, false);
+        foreach (string name in new[] { "dialogPlayerNameText", "dialogPlayerImage", "dialogPlayerLevelText", "dialogPlayerXpSlider",
+            "dialogPlayerXpText", "dialogTotalGamesText", "dialogBingosText", "dialogDoubleLinesText", "dialogLinesText", "dialogPeriodBingosText",
+            "dialogPeriodDoubleLinesText", "dialogPeriodLinesText", "dialogPeriodCoinsText", "dialogPlayerIdText", "dialogPlayerNameInputField",
+            "dialogPlayerNamePlaceholder", "birthdayDay", "birthdayMonth", "signRawImage", "avatarsScrollbar", "dialogSignupButton" })
+        {
+            FieldInfo field = typeof(ProfileGUI).GetField(name);
+            field.SetValue(profile, Build.Obj(name, profile.panel.transform).AddComponent(field.FieldType));
+        }
+        profile.avatarsContent = Build.Obj("avatarsContent", profile.panel.transform);
         GameObject prefab = Build.Prefab("AvatarToggle");
         AvatarToggle avatar = prefab.AddComponent<AvatarToggle>();
-        avatar.toggle = Build.Add<Toggle>("toggle", prefab.transform);
-        Build.OnChange(avatar.toggle.onValueChanged, avatar.OnValueChange);
+        avatar.toggle = prefab.AddComponent<Toggle>();
+        avatar.background = prefab.AddComponent<Image>();
+        avatar.fbImage = Build.Add<RawImage>("fbImage", prefab.transform, false);
+        avatar.toggle.onValueChanged.AddListener(isOn => avatar.OnValueChange());
         profile.avatarTogglePrefab = prefab;
         profile.signs = Build.Assets<Texture2D>("sign", 12);
-        profile.birthdayDay = Build.Add<Dropdown>("birthdayDay", profile.transform);
-        profile.birthdayMonth = Build.Add<Dropdown>("birthdayMonth", profile.transform);
         Build.OnChange(profile.birthdayDay.onValueChanged, profile.OnBirthdayChange);
         Build.OnChange(profile.birthdayMonth.onValueChanged, profile.OnBirthdayChange);
-        profile.dialogPlayerNameInputField = Build.Add<InputField>("dialogPlayerNameInputField", profile.transform);
         Build.OnChange(profile.dialogPlayerNameInputField.onValueChanged, profile.OnPlayerNameChange);
         return profile;
     }

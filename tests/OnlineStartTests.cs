@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
+using Xunit;
+
+// Base of the tests that start online: WEB_ROOT points at stubs/web.
+public abstract class OnlineTest : GameTest
+{
+    protected OnlineTest()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(dir, "stubs", "web"))) dir = Path.GetDirectoryName(dir);
+        Environment.SetEnvironmentVariable("WEB_ROOT", Path.Combine(dir, "stubs", "web"));
+    }
+
+    // From the login popup: guest log-in, privacy consents, the name, then MainMenu.
+    protected static void LogInAsGuest(string name = "Ann")
+    {
+        Run("call Loading.ConnectBackendWithCustomID");
+        Run("call PrivacyGUI.OnAccept");
+        Run("set ProfileGUI.dialogPlayerNameInputField " + name);
+        Run("call Loading.OnCloseProfile");
+        EngineHost.Run(1f);
+    }
+
+    protected static void StartOnline()
+    {
+        Start("Loading");
+        LogInAsGuest();
+    }
+
+    protected static string DisplayName()
+    {
+        string name = null;
+        PlayFabClientAPI.GetLeaderboardAroundPlayer(new GetLeaderboardAroundPlayerRequest { StatisticName = "PeriodCoins" },
+            result => name = result.Leaderboard.Find(e => e.PlayFabId == BackendController.PlayFabId).DisplayName, error => { });
+        return name;
+    }
+}
+
+public class OnlineStartTests : OnlineTest
+{
+    [Fact]
+    public void StartsOnlineAsAGuestAndLogsInToTheSameAccountAgain()
+    {
+        Start("Loading");
+        Loading loading = Find<Loading>();
+        Assert.True(loading.m_FacebookPopup.activeInHierarchy);
+        Assert.False(loading.m_OfflinePopup.activeInHierarchy);
+        Assert.Equal(0.45f, loading.m_Slider.value, 3);
+
+        LogInAsGuest();
+
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.True(PlayerController.online);
+        Assert.True(Find<MainMenu>().m_DailyRewardGUI.panelOnline.activeInHierarchy);
+        string id = PlayerController.Instance.GetPlayerId();
+        Assert.Equal(BackendController.PlayFabId, id);
+        Assert.Equal("Ann||" + id.Substring(0, 4), DisplayName());
+
+        Run("focus false");
+        Run("call MainMenu.OnFacebookLogin");
+        EngineHost.Run(1f);
+        Run("call Loading.ConnectBackendWithCustomID");
+        EngineHost.Run(1f);
+
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.Equal(id, BackendController.PlayFabId);
+        Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
+        Assert.Empty(EngineHost.Errors);
+    }
+}
