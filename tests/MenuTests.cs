@@ -16,13 +16,13 @@ public class MenuTests : GameTest
         return Find<MainMenu>();
     }
 
-    static Player Saved()
+    internal static Player Saved()
     {
         EngineHost.Reset();
         return PlayerController.Instance.Player;
     }
 
-    static string Logged(string command)
+    internal static string Logged(string command)
     {
         TextWriter console = Console.Out;
         var log = new StringWriter();
@@ -72,41 +72,22 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void DailyRewardIsDueAfterItsTimeAndTheStreakGrowsToTheLastDay()
+    public void DailyRewardStreakStopsAtTheLastDayAndResetsWhenADayIsMissed()
     {
         StartMenu();
         PlayerController players = PlayerController.Instance;
         Player player = players.Player;
-        Assert.StartsWith("23h 59m", players.GetRewardTimeLeft());
-
-        player.rewardLeftTime = BackendController.GetServerTime().AddMinutes(-1);
-        Assert.Null(players.GetRewardTimeLeft());
-        players.GetDailyReward();
-        Assert.Equal(550, player.coins);
-        Assert.Equal(21, player.tickets);
-        Assert.Equal(1, player.rewardDaysCollected);
-        Assert.StartsWith("23h 59m", players.GetRewardTimeLeft());
-
         player.rewardDaysCollected = 6;
-        for (int i = 0; i < 8; i++) player.collectedItems[1, i] = true;
+        player.rewardLeftTime = BackendController.GetServerTime().AddMinutes(-1);
         players.GetDailyReward();
-        Assert.Equal(550 + 350 + 10, player.coins);
-        Assert.Equal(21 + 4 + 1, player.tickets);
+        Assert.Equal(500 + 350, player.coins);
+        Assert.Equal(20 + 4, player.tickets);
         Assert.Equal(6, player.rewardDaysCollected);
-        Assert.Equal(910, Saved().coins);
-    }
+        Assert.StartsWith("23h 59m", players.GetRewardTimeLeft());
 
-    [Fact]
-    public void DailyRewardStreakResetsWhenADayIsMissedAndAClockAheadIsPulledBack()
-    {
-        StartMenu();
-        PlayerController players = PlayerController.Instance;
-        Player player = players.Player;
-        player.rewardDaysCollected = 3;
         player.rewardLeftTime = BackendController.GetServerTime().AddHours(-23);
         players.SanePlayer();
-        Assert.Equal(3, player.rewardDaysCollected);
-
+        Assert.Equal(6, player.rewardDaysCollected);
         player.rewardLeftTime = BackendController.GetServerTime().AddHours(-25);
         players.SanePlayer();
         Assert.Equal(0, player.rewardDaysCollected);
@@ -295,5 +276,42 @@ public class MenuTests : GameTest
         Decoration decoration = Find<Decoration>();
         Assert.Equal(christmas, decoration.xmasImage.activeInHierarchy);
         Assert.Equal(!christmas, decoration.normalImage.activeInHierarchy);
+    }
+}
+
+public class OnlineMenuTests : OnlineTest
+{
+    [Fact]
+    public void DailyRewardShowsItsTimerAndIsClaimedWhenDue()
+    {
+        StartOnline();
+        Run("call MainMenu.onSkipTutorial");
+        MainMenu.DailyRewardGUI reward = Find<MainMenu>().m_DailyRewardGUI;
+        Assert.StartsWith("23h 59m", TextOf(reward.rewardTimer));
+        Assert.False(reward.getRewardButton.activeInHierarchy);
+
+        Player player = PlayerController.Instance.Player;
+        player.rewardLeftTime = BackendController.GetServerTime().AddSeconds(-90);
+        for (int i = 0; i < 8; i++) player.collectedItems[1, i] = true;
+        EngineHost.Run(1f);
+        Assert.True(reward.getRewardButton.activeInHierarchy);
+        Run("call MainMenu.OnPanelRewardOpen");
+        Assert.True(reward.collectButton.interactable);
+        Assert.StartsWith("23h 58m", TextOf(reward.panelTimerText));
+        Assert.Equal("350", TextOf(reward.coinsText[6]));
+        Assert.Equal("4", TextOf(reward.ticketsText[6]));
+        Assert.True(reward.dayIndicators[0].activeInHierarchy && reward.difuminators[1].activeInHierarchy);
+        Assert.Equal("1", TextOf(reward.completedCollectionsText));
+        Assert.Equal("+10", TextOf(reward.bonusCoinsText));
+
+        Assert.Contains("Schedule daily reward notification in 86400s", MenuTests.Logged("call MainMenu.OnClaimReward"));
+        Assert.False(reward.popup.activeInHierarchy);
+        EngineHost.Run(1f);
+        Assert.False(reward.getRewardButton.activeInHierarchy);
+        Assert.StartsWith("23h 59m", TextOf(reward.rewardTimer));
+        Assert.Equal(560, PlayerController.Instance.GetCoins());
+        Player saved = MenuTests.Saved();
+        Assert.Equal(22, saved.tickets);
+        Assert.Equal(1, saved.rewardDaysCollected);
     }
 }
