@@ -157,11 +157,6 @@ public class MenuTests : GameTest
         Assert.Equal(0.5f, settings.soundsScrollbar.value);
         Assert.Equal(4, settings.offlineDropdown.value);
         Assert.True(settings.norepeatNumbersToggle.isOn);
-
-        Run("set EconomicGUI.m_SettingsGUI.offlineOnly true");
-        EngineHost.Run(1f);
-        Assert.Equal("Loading", EngineHost.SceneName);
-        Assert.True(Saved().offlineOnly);
     }
 
     [Fact]
@@ -289,6 +284,7 @@ public class OnlineMenuTests : OnlineTest
         MainMenu.DailyRewardGUI reward = Find<MainMenu>().m_DailyRewardGUI;
         Assert.StartsWith("23h 59m", TextOf(reward.rewardTimer));
         Assert.False(reward.getRewardButton.activeInHierarchy);
+        Assert.Equal("Online", TextOf(Find<ScrollRooms>().rooms[3].onlineText));
 
         Player player = PlayerController.Instance.Player;
         player.rewardLeftTime = BackendController.GetServerTime().AddSeconds(-90);
@@ -313,5 +309,22 @@ public class OnlineMenuTests : OnlineTest
         Player saved = MenuTests.Saved();
         Assert.Equal(22, saved.tickets);
         Assert.Equal(1, saved.rewardDaysCollected);
+    }
+
+    [Fact]
+    public void OfflineOnlySettingStartsTheGameAgainOffline()
+    {
+        StartOnline();
+        Run("call MainMenu.onSkipTutorial");
+        Run("call EconomicGUI.OpenPanelSettings");
+        Run("set EconomicGUI.m_SettingsGUI.offlineOnly true");
+        EngineHost.Run(1f);
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Run("call Loading.ConnectBackendWithCustomID");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.False(PlayerController.online);
+        Assert.True(Find<MainMenu>().m_DailyRewardGUI.panelOffline.activeInHierarchy);
+        Assert.True(MenuTests.Saved().offlineOnly);
     }
 }
