@@ -71,4 +71,37 @@ public class OnlineStartTests : OnlineTest
         Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
         Assert.Empty(EngineHost.Errors);
     }
+    [Fact]
+    public void AsksThePrivacyConsentsOnceAndReopensThemFromTheSettings()
+    {
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        PrivacyGUI privacy = Find<PrivacyGUI>();
+        Assert.True(privacy.popup.activeInHierarchy);
+        Run("set PrivacyGUI.adsConsentToggle false");
+        Run("call PrivacyGUI.OnAccept");
+
+        Assert.False(privacy.popup.activeInHierarchy);
+        Assert.True(Find<ProfileGUI>().panel.activeInHierarchy);
+        Run("set ProfileGUI.dialogPlayerNameInputField Ann");
+        Run("call Loading.OnCloseProfile");
+        EngineHost.Run(1f);
+        Run("call EconomicGUI.OpenPanelSettings");
+        Run("call EconomicGUI.OnClickPrivacy");
+        privacy = Find<PrivacyGUI>();
+        Assert.True(privacy.popup.activeInHierarchy);
+        Assert.False(privacy.adsConsentToggle.isOn);
+        Run("set PrivacyGUI.analyticsConsentToggle false");
+        Run("call PrivacyGUI.OnAccept");
+        Assert.True(Find<EconomicGUI>().m_SettingsGUI.panel.activeInHierarchy);
+
+        EngineHost.Reset();
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Player player = PlayerController.Instance.Player;
+        Assert.False(player.gdprAdsConsent);
+        Assert.False(player.gdprAnalyticsConsent);
+    }
 }
