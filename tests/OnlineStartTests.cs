@@ -58,7 +58,6 @@ public class OnlineStartTests : OnlineTest
         Assert.True(Find<MainMenu>().m_DailyRewardGUI.panelOnline.activeInHierarchy);
         string id = PlayerController.Instance.GetPlayerId();
         Assert.Equal(BackendController.PlayFabId, id);
-        Assert.Equal("Ann||" + id.Substring(0, 4), DisplayName());
 
         Run("focus false");
         Run("call MainMenu.OnFacebookLogin");
@@ -103,5 +102,28 @@ public class OnlineStartTests : OnlineTest
         Player player = PlayerController.Instance.Player;
         Assert.False(player.gdprAdsConsent);
         Assert.False(player.gdprAnalyticsConsent);
+    }
+    [Fact]
+    public void TakesOnlyANonEmptyNameAndSendsItAsTheDisplayName()
+    {
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        Run("call PrivacyGUI.OnAccept");
+        ProfileGUI profile = Find<ProfileGUI>();
+        Assert.True(profile.panel.activeInHierarchy);
+        Run("set ProfileGUI.dialogPlayerNameInputField ");
+        Run("call ProfileGUI.OnPlayerNameChange");
+        Assert.False(profile.dialogSignupButton.interactable);
+        Assert.False(PlayerController.Instance.HasPlayerName());
+
+        Run("set ProfileGUI.dialogPlayerNameInputField Ann ");
+        Run("call ProfileGUI.OnPlayerNameChange");
+        Assert.True(profile.dialogSignupButton.interactable);
+        Run("call Loading.OnCloseProfile");
+        EngineHost.Run(1f);
+
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
+        Assert.Equal("Ann||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
     }
 }
