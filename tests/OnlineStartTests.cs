@@ -5,7 +5,7 @@ using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
-// Base of the tests that start online: WEB_ROOT points at stubs/web.
+// Base of the tests that start online: WEB_ROOT points at stubs/web; no PlayFab log-in is left from an earlier test.
 public abstract class OnlineTest : GameTest
 {
     protected OnlineTest()
@@ -13,6 +13,7 @@ public abstract class OnlineTest : GameTest
         string dir = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(dir, "stubs", "web"))) dir = Path.GetDirectoryName(dir);
         Environment.SetEnvironmentVariable("WEB_ROOT", Path.Combine(dir, "stubs", "web"));
+        BackendController.PlayFabId = null;
     }
 
     // From the login popup: guest log-in, privacy consents, the name, then MainMenu.
@@ -125,5 +126,36 @@ public class OnlineStartTests : OnlineTest
         Assert.Equal("MainMenu", EngineHost.SceneName);
         Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
         Assert.Equal("Ann||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
+    }
+    [Fact]
+    public void LogsInWithFacebookAndOutFromTheMenus()
+    {
+        Start("Loading");
+        Run("call Loading.OnLoginToFacebookButton");
+        Assert.True(FacebookController.IsLoggedIn());
+        string id = BackendController.PlayFabId;
+        Assert.Equal(id, PlayerController.Instance.GetPlayerId());
+        Assert.True(Find<PrivacyGUI>().popup.activeInHierarchy);
+        Run("call PrivacyGUI.OnAccept");
+        Assert.True(Find<ProfileGUI>().panel.activeInHierarchy);
+        Run("set ProfileGUI.dialogPlayerNameInputField Ann");
+        Run("call Loading.OnCloseProfile");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+
+        Run("call MainMenu.OnFacebookLogout");
+        EngineHost.Run(1f);
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Assert.False(FacebookController.IsLoggedIn());
+        Assert.True(Find<Loading>().m_FacebookPopup.activeInHierarchy);
+        Run("call Loading.OnLoginToFacebookButton");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.Equal(id, BackendController.PlayFabId);
+
+        Run("call EconomicGUI.OnFacebookLogin");
+        EngineHost.Run(1f);
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Assert.False(FacebookController.IsLoggedIn());
     }
 }
