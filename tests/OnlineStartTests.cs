@@ -158,4 +158,41 @@ public class OnlineStartTests : OnlineTest
         Assert.Equal("Loading", EngineHost.SceneName);
         Assert.False(FacebookController.IsLoggedIn());
     }
+    [Fact]
+    public void EditsTheProfileFromTheMainMenu()
+    {
+        StartOnline();
+        Assert.False(Find<ZodiacGUI>().panel.activeInHierarchy);
+        Assert.Equal(DateTime.MinValue, PlayerController.Instance.Player.tomZodi);
+        Run("call MainMenu.OnDialogProfileOpen");
+        ProfileGUI profile = Find<ProfileGUI>();
+        Assert.Equal(BackendController.PlayFabId, TextOf(profile.dialogPlayerIdText));
+        Assert.Equal("0/30", TextOf(profile.dialogPlayerXpText));
+        Run("set AvatarToggle[5].toggle true");
+        Run("set ProfileGUI.birthdayDay 21");
+        Run("set ProfileGUI.birthdayMonth 3");
+        Assert.Equal("sign0", profile.signRawImage.texture.name);
+        Run("set ProfileGUI.dialogPlayerNameInputField Bo");
+        Run("call MainMenu.OnDialogProfileClose");
+
+        Assert.False(profile.panel.activeInHierarchy);
+        Assert.Equal("avatar05", profile.playerImage.texture.name);
+        Assert.Equal("Bo", TextOf(profile.playerNameText));
+        Assert.Equal("Bo||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
+        EngineHost.Reset();
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        EngineHost.Run(1f);
+        Player player = PlayerController.Instance.Player;
+        Assert.Equal((5, 21, 3, "Bo"), (player.avatar, player.birthDay, player.birthMonth, player.playerName));
+    }
+
+    [Theory]
+    [InlineData(20, 3, 11)]
+    [InlineData(21, 3, 0)]
+    [InlineData(22, 12, 9)]
+    public void GivesTheSignThatStartsAfterTheLastDayOfTheMonthsFirstSign(int day, int month, int sign)
+    {
+        Assert.Equal(sign, UtilsBingo.GetSignByDate(day, month));
+    }
 }
