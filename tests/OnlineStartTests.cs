@@ -5,7 +5,7 @@ using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
-// Base of the tests that start online: WEB_ROOT points at stubs/web.
+// Base of the tests that start online: WEB_ROOT points at stubs/web; no PlayFab log-in is left from an earlier test.
 public abstract class OnlineTest : GameTest
 {
     protected OnlineTest()
@@ -13,6 +13,7 @@ public abstract class OnlineTest : GameTest
         string dir = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(dir, "stubs", "web"))) dir = Path.GetDirectoryName(dir);
         Environment.SetEnvironmentVariable("WEB_ROOT", Path.Combine(dir, "stubs", "web"));
+        BackendController.PlayFabId = null;
     }
 
     // From the login popup: guest log-in, privacy consents, the name, then MainMenu.
@@ -58,7 +59,6 @@ public class OnlineStartTests : OnlineTest
         Assert.True(Find<MainMenu>().m_DailyRewardGUI.panelOnline.activeInHierarchy);
         string id = PlayerController.Instance.GetPlayerId();
         Assert.Equal(BackendController.PlayFabId, id);
-        Assert.Equal("Ann||" + id.Substring(0, 4), DisplayName());
 
         Run("focus false");
         Run("call MainMenu.OnFacebookLogin");
@@ -70,5 +70,129 @@ public class OnlineStartTests : OnlineTest
         Assert.Equal(id, BackendController.PlayFabId);
         Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
         Assert.Empty(EngineHost.Errors);
+    }
+    [Fact]
+    public void AsksThePrivacyConsentsOnceAndReopensThemFromTheSettings()
+    {
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        PrivacyGUI privacy = Find<PrivacyGUI>();
+        Assert.True(privacy.popup.activeInHierarchy);
+        Run("set PrivacyGUI.adsConsentToggle false");
+        Run("call PrivacyGUI.OnAccept");
+
+        Assert.False(privacy.popup.activeInHierarchy);
+        Assert.True(Find<ProfileGUI>().panel.activeInHierarchy);
+        Run("set ProfileGUI.dialogPlayerNameInputField Ann");
+        Run("call Loading.OnCloseProfile");
+        EngineHost.Run(1f);
+        Run("call EconomicGUI.OpenPanelSettings");
+        Run("call EconomicGUI.OnClickPrivacy");
+        privacy = Find<PrivacyGUI>();
+        Assert.True(privacy.popup.activeInHierarchy);
+        Assert.False(privacy.adsConsentToggle.isOn);
+        Run("set PrivacyGUI.analyticsConsentToggle false");
+        Run("call PrivacyGUI.OnAccept");
+        Assert.True(Find<EconomicGUI>().m_SettingsGUI.panel.activeInHierarchy);
+
+        EngineHost.Reset();
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Player player = PlayerController.Instance.Player;
+        Assert.False(player.gdprAdsConsent);
+        Assert.False(player.gdprAnalyticsConsent);
+    }
+    [Fact]
+    public void TakesOnlyANonEmptyNameAndSendsItAsTheDisplayName()
+    {
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        Run("call PrivacyGUI.OnAccept");
+        ProfileGUI profile = Find<ProfileGUI>();
+        Assert.True(profile.panel.activeInHierarchy);
+        Run("set ProfileGUI.dialogPlayerNameInputField ");
+        Run("call ProfileGUI.OnPlayerNameChange");
+        Assert.False(profile.dialogSignupButton.interactable);
+        Assert.False(PlayerController.Instance.HasPlayerName());
+
+        Run("set ProfileGUI.dialogPlayerNameInputField Ann ");
+        Run("call ProfileGUI.OnPlayerNameChange");
+        Assert.True(profile.dialogSignupButton.interactable);
+        Run("call Loading.OnCloseProfile");
+        EngineHost.Run(1f);
+
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
+        Assert.Equal("Ann||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
+    }
+    [Fact]
+    public void LogsInWithFacebookAndOutFromTheMenus()
+    {
+        Start("Loading");
+        Run("call Loading.OnLoginToFacebookButton");
+        Assert.True(FacebookController.IsLoggedIn());
+        string id = BackendController.PlayFabId;
+        Assert.Equal(id, PlayerController.Instance.GetPlayerId());
+        Assert.True(Find<PrivacyGUI>().popup.activeInHierarchy);
+        Run("call PrivacyGUI.OnAccept");
+        Assert.True(Find<ProfileGUI>().panel.activeInHierarchy);
+        Run("set ProfileGUI.dialogPlayerNameInputField Ann");
+        Run("call Loading.OnCloseProfile");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+
+        Run("call MainMenu.OnFacebookLogout");
+        EngineHost.Run(1f);
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Assert.False(FacebookController.IsLoggedIn());
+        Assert.True(Find<Loading>().m_FacebookPopup.activeInHierarchy);
+        Run("call Loading.OnLoginToFacebookButton");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.Equal(id, BackendController.PlayFabId);
+
+        Run("call EconomicGUI.OnFacebookLogin");
+        EngineHost.Run(1f);
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Assert.False(FacebookController.IsLoggedIn());
+    }
+    [Fact]
+    public void EditsTheProfileFromTheMainMenu()
+    {
+        StartOnline();
+        Assert.False(Find<ZodiacGUI>().panel.activeInHierarchy);
+        Assert.Equal(DateTime.MinValue, PlayerController.Instance.Player.tomZodi);
+        Run("call MainMenu.OnDialogProfileOpen");
+        ProfileGUI profile = Find<ProfileGUI>();
+        Assert.Equal(BackendController.PlayFabId, TextOf(profile.dialogPlayerIdText));
+        Assert.Equal("0/30", TextOf(profile.dialogPlayerXpText));
+        Run("set AvatarToggle[5].toggle true");
+        Run("set ProfileGUI.birthdayDay 21");
+        Run("set ProfileGUI.birthdayMonth 3");
+        Assert.Equal("sign0", profile.signRawImage.texture.name);
+        Run("set ProfileGUI.dialogPlayerNameInputField Bo");
+        Run("call MainMenu.OnDialogProfileClose");
+
+        Assert.False(profile.panel.activeInHierarchy);
+        Assert.Equal("avatar05", profile.playerImage.texture.name);
+        Assert.Equal("Bo", TextOf(profile.playerNameText));
+        Assert.Equal("Bo||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
+        EngineHost.Reset();
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        EngineHost.Run(1f);
+        Player player = PlayerController.Instance.Player;
+        Assert.Equal((5, 21, 3, "Bo"), (player.avatar, player.birthDay, player.birthMonth, player.playerName));
+    }
+
+    [Theory]
+    [InlineData(20, 3, 11)]
+    [InlineData(21, 3, 0)]
+    [InlineData(22, 12, 9)]
+    public void GivesTheSignThatStartsAfterTheLastDayOfTheMonthsFirstSign(int day, int month, int sign)
+    {
+        Assert.Equal(sign, UtilsBingo.GetSignByDate(day, month));
     }
 }
