@@ -50,6 +50,7 @@ public static partial class Scenes
             playerRawImage = Build.Add<RawImage>("playerRawImage", call.transform)
         };
         game.m_GameEndGUI = GameEnd(t);
+        Notifications(game);
         game.m_ReportPlayerGUI = new GameGUI.ReportPlayerGUI { comment = Build.Add<InputField>("comment", t) };
         Build.OnChange(game.m_ReportPlayerGUI.comment.onValueChanged, game.OnCommentChange);
 

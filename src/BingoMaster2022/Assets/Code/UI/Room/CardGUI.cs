@@ -54,7 +54,7 @@ public class CardGUI : MonoBehaviour
 
 	public void OnUpdateAllCards()
 	{
-		for (int cell = 0; cell < m_Card.lenght; cell++)
+		for (int cell = 0; m_Card != null && cell < m_Card.lenght; cell++)
 		{
 			UpdateCell(cell);
 		}
