@@ -70,10 +70,6 @@ public static partial class Scenes
         Build.Add<EventSystem>("EventSystem");
     }
 
-    static void Admin()
-    {
-    }
-
     static ProfileGUI Profile()
     {
         ProfileGUI profile = Build.Add<ProfileGUI>("ProfileGUI");
