@@ -5,15 +5,20 @@ using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
-// Base of the tests that start online: WEB_ROOT points at stubs/web; no PlayFab log-in is left from an earlier test.
+// Base of the tests that start online: WEB_ROOT points at stubs/web; no log-in or
+// loaded info is left from an earlier test, as in a new process.
 public abstract class OnlineTest : GameTest
 {
+    protected readonly string WebRoot;
+
     protected OnlineTest()
     {
         string dir = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(dir, "stubs", "web"))) dir = Path.GetDirectoryName(dir);
-        Environment.SetEnvironmentVariable("WEB_ROOT", Path.Combine(dir, "stubs", "web"));
+        WebRoot = Path.Combine(dir, "stubs", "web");
+        Environment.SetEnvironmentVariable("WEB_ROOT", WebRoot);
         BackendController.PlayFabId = null;
+        Loading.gameInfoLoaded = Loading.economyInfoLoaded = false;
     }
 
     // From the login popup: guest log-in, privacy consents, the name, then MainMenu.
@@ -194,5 +199,30 @@ public class OnlineStartTests : OnlineTest
     public void GivesTheSignThatStartsAfterTheLastDayOfTheMonthsFirstSign(int day, int month, int sign)
     {
         Assert.Equal(sign, UtilsBingo.GetSignByDate(day, month));
+    }
+    [Fact]
+    public void OpensTheNewVersionPopupWhenTheServedGameInfoIsNewer()
+    {
+        string web = Path.Combine(DataPath, "web");
+        foreach (string file in Directory.GetFiles(WebRoot, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(web, Path.GetRelativePath(WebRoot, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.WriteAllText(copy, File.ReadAllText(file).Replace("\"version\": 1.29,", "\"version\": 1.3,"));
+        }
+        Environment.SetEnvironmentVariable("WEB_ROOT", web);
+        Start("Loading");
+
+        Loading loading = Find<Loading>();
+        Assert.True(loading.m_NewVersionPopup.activeInHierarchy);
+        Assert.False(loading.m_FacebookPopup.activeInHierarchy);
+        Assert.Equal("support@game.example", TextOf(loading.m_NewVersionEmail));
+        Assert.Equal("www.facebook.com/examplegame/", TextOf(loading.m_NewVersionFBPage));
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        Run("call Loading.OpenUpdateSite");
+        Console.SetOut(console);
+        Assert.Contains("OpenURL market://details?id=com.example.game", output.ToString());
     }
 }
