@@ -35,8 +35,16 @@ public static class Commands
                 case "show":
                     return "scene " + EngineHost.SceneName + "\n" + EngineHost.Describe();
                 case "server":
-                    int sockets = GameServer.Send(words[1], line.Trim().Substring(line.Trim().IndexOf(words[1]) + words[1].Length).Trim());
-                    return Frame("server sent " + words[1] + " to " + sockets + " socket(s)");
+                    bool ack = words[1] == "ack";
+                    string[] parts = line.Trim().Split(' ', ack ? 4 : 3, StringSplitOptions.RemoveEmptyEntries);
+                    string json = parts.Length == (ack ? 4 : 3) ? parts[parts.Length - 1].Trim() : "";
+                    if (ack)
+                    {
+                        GameServer.Ack(parts[2], json);
+                        return Frame("server acks the next " + parts[2] + " with " + (json.Length > 0 ? json : "no error"));
+                    }
+                    int sockets = GameServer.Send(parts[1], json);
+                    return Frame("server sent " + parts[1] + " to " + sockets + " socket(s)");
                 case "quit":
                     EngineHost.Quit();
                     return "quit";

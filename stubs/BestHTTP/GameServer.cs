@@ -1,4 +1,5 @@
-// Stand-in for the game's Socket.IO server: in this process, it keeps what clients emit, acks without error and sends what the host asks.
+// Stand-in for the game's Socket.IO server: in this process, it keeps what clients emit, acks without error unless the
+// host gave the next ack of that event a text, and sends what the host asks.
 using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine;
@@ -9,6 +10,7 @@ namespace BestHTTP.SocketIO
     {
         static readonly List<Socket> s_Sockets = new List<Socket>();
         static readonly List<(string Event, object[] Args)> s_Emitted = new List<(string Event, object[] Args)>();
+        static readonly Dictionary<string, object> s_Acks = new Dictionary<string, object>();
         static int s_LastId;
 
         static GameServer()
@@ -16,16 +18,17 @@ namespace BestHTTP.SocketIO
             EngineHost.Resetting += Reset;
         }
 
+        public static IReadOnlyList<(string Event, object[] Args)> Emitted
+        {
+            get { return s_Emitted; }
+        }
+
         public static int Send(string eventName, string json)
         {
             object[] args = new object[0];
             if (!string.IsNullOrWhiteSpace(json))
             {
-                object value;
-                using (JsonDocument document = JsonDocument.Parse(json))
-                {
-                    value = Decode(document.RootElement);
-                }
+                object value = Parse(json);
                 args = new object[] { eventName == "error" ? ToError(value, json) : value };
             }
             Socket[] sockets = s_Sockets.ToArray();
@@ -36,6 +39,11 @@ namespace BestHTTP.SocketIO
             return sockets.Length;
         }
 
+        public static void Ack(string eventName, string json)
+        {
+            s_Acks[eventName] = string.IsNullOrWhiteSpace(json) ? null : Parse(json);
+        }
+
         public static void Reset()
         {
             foreach (Socket socket in s_Sockets.ToArray())
@@ -44,6 +52,7 @@ namespace BestHTTP.SocketIO
             }
             s_Sockets.Clear();
             s_Emitted.Clear();
+            s_Acks.Clear();
             s_LastId = 0;
         }
 
@@ -62,7 +71,18 @@ namespace BestHTTP.SocketIO
         internal static object[] Receive(string eventName, object[] args)
         {
             s_Emitted.Add((eventName, (object[])args.Clone()));
-            return new object[] { null };
+            object ack;
+            s_Acks.Remove(eventName, out ack);
+            Debug.Log("[GameServer] " + eventName + " " + string.Join(" ", args) + (ack == null ? "" : " acked with " + ack));
+            return new object[] { ack };
+        }
+
+        static object Parse(string json)
+        {
+            using (JsonDocument document = JsonDocument.Parse(json))
+            {
+                return Decode(document.RootElement);
+            }
         }
 
         static object Decode(JsonElement element)

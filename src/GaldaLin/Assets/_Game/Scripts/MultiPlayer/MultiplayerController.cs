@@ -937,6 +937,14 @@ public class MultiplayerController : Singleton<MultiplayerController> {
         masterPing = _masterPing;
     }
 
+    private void PingMaster()
+    {
+        if (_MultiplayerManager.IsMasterClient())
+        {
+            OnMasterPing(_MultiplayerManager.GetPing());
+        }
+    }
+
     public void OnPlayerConnected(PlayerInfo newPlayer)
     {
         RegisterPlayer(newPlayer);
