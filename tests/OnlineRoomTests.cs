@@ -3,7 +3,7 @@ using BestHTTP.SocketIO;
 using UnityEngine;
 using Xunit;
 
-public class OnlineRoomTests : GameTest
+public class OnlineRoomTests : OnlineTest
 {
     const string Bob = "{\"playerId\":\"p2\",\"playerName\":\"Bob\",\"avatar\":2,\"fbPicture\":\"\",\"level\":3,\"totalBingos\":1,\"totalDoubles\":0,\"totalLines\":2}";
 
@@ -12,14 +12,9 @@ public class OnlineRoomTests : GameTest
         get { return PlayerController.Instance.GetPlayerId(); }
     }
 
-    static void EnterMenu()
-    {
-        Start("MainMenu");
-    }
-
     static void EnterRoom(string state = "Waiting")
     {
-        EnterMenu();
+        StartOnline();
         Run("call MainMenu.onSkipTutorial");
         Run("call MainMenu.onGame 3");
         EngineHost.Run(2f);
@@ -49,7 +44,7 @@ public class OnlineRoomTests : GameTest
     [Fact]
     public void TheMainMenuConnectsAndShowsTheLobby()
     {
-        EnterMenu();
+        StartOnline();
         PlayerController.Instance.Player.level = 6;
         EngineHost.LoadScene("MainMenu");
         EngineHost.Run(1f);
@@ -181,7 +176,7 @@ public class OnlineRoomTests : GameTest
     [Fact]
     public void AFullRoomRefusesTheJoin()
     {
-        EnterMenu();
+        StartOnline();
         Run("server ack joinOrCreateRoom \"room full\"");
         Run("call MainMenu.onSkipTutorial");
         Run("call MainMenu.onGame 3");
@@ -216,7 +211,7 @@ public class OnlineRoomTests : GameTest
     [Fact]
     public void JoinsAPrivateRoomByItsPassword()
     {
-        EnterMenu();
+        StartOnline();
         Run("call MainMenu.onSkipTutorial");
         Run("set MainMenu.m_PrivateRoomsGUI.dialogPasswordInputField abcd");
         Run("call MainMenu.OnPrivateRoomCreateOrJoin");
@@ -239,6 +234,7 @@ public class OnlineRoomTests : GameTest
         State("EndGame");
         EngineHost.Run(3f);
         Run("call GameGUI.OnGameResultOK");
+        Assert.True(Find<GameGUI>().m_NotificationsGUI.newLevelPopup.activeInHierarchy);
         Run("call GameGUI.OnNewLevelOK");
         Assert.Equal(new object[] { Me, 2 }, Emitted("changePlayerLevel"));
 
