@@ -1,10 +1,18 @@
 using System;
 using System.IO;
 using System.Linq;
+using BestHTTP.SocketIO;
+using PlayFab;
+using PlayFab.ClientModels;
 using Xunit;
 
-public class AdminTests : GameTest, IDisposable
+public class AdminTests : OnlineTest, IDisposable
 {
+    public AdminTests()
+    {
+        AdminGUI.gameInfoLoaded = AdminGUI.economyInfoLoaded = false;
+    }
+
     [Fact]
     public void PicksARoomAndWatchesWhatItsEventsSay()
     {
@@ -15,14 +23,16 @@ public class AdminTests : GameTest, IDisposable
         Assert.Equal("Classic75-Bingo75-offline", TextOf(admin.m_RoomNames[0]));
         Assert.Equal("Online75-Bingo75-online", TextOf(admin.m_RoomNames[3]));
 
-        string log = Logged("call AdminGUI.SelectRoom 3");
-        Assert.Contains("[LoginWithCustomID] ADMIN_1.29_Online75", log);
-        Assert.Contains("[NODE] JoinOrCreateRoom roomName:Online75", log);
+        Run("call AdminGUI.SelectRoom 3");
         Assert.Equal("Online75-Bingo75", TextOf(admin.m_RoomName));
         Assert.True(admin.m_AddJackpotButton.gameObject.activeInHierarchy);
-        Assert.False(File.Exists(Path.Combine(DataPath, "player.gd")));
         GameInfoAdmin info = Find<GameInfoAdmin>();
         Assert.StartsWith("IdAdmin", TextOf(info.m_Id));
+        Assert.Contains(GameServer.Emitted, e => e.Event == "joinOrCreateRoom" && (string)e.Args[0] == "Online75");
+        LoginResult admins = null;
+        PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = "ADMIN_1.29_Online75" }, result => admins = result, error => { });
+        Assert.Equal(BackendController.PlayFabId, admins.PlayFabId);
+        Assert.False(File.Exists(Path.Combine(DataPath, "player.gd")));
 
         Run("server playerJoinedRoom {\"playerInfo\":{\"playerId\":\"p1\",\"playerName\":\"Ann\",\"avatar\":3,\"fbPicture\":\"\",\"level\":4,\"totalBingos\":1,\"totalDoubles\":2,\"totalLines\":3}}");
         Run("server totalCardsAndJackpot {\"jackpotTotalCards\":620,\"gameTotalCards\":12}");
@@ -54,27 +64,12 @@ public class AdminTests : GameTest, IDisposable
         Run("call AdminGUI.AddJackpot");
         Assert.Equal(620, MultiplayerController.Instance.jackpotTotalCards);
 
-        Assert.Contains("[Node] OnLeaveRoom", Logged("call AdminGUI.OnLeaveRoom"));
+        Run("call AdminGUI.OnLeaveRoom");
+        Assert.Equal("leaveRoom", GameServer.Emitted.Last().Event);
         AdminGUI admin = Find<AdminGUI>();
         Assert.False(admin.m_RoomPanel.activeSelf);
         Assert.Equal("Online75-Bingo75-online", TextOf(admin.m_RoomNames[3]));
         Assert.Equal("ExitRoom", Find<GameInfoAdmin>().m_GameStateText.text);
-    }
-
-    static string Logged(string command)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            Run(command);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
     }
 
     public new void Dispose()
