@@ -5,14 +5,20 @@ using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
-// Base of the tests that start online: WEB_ROOT points at stubs/web.
+// Base of the tests that start online: WEB_ROOT points at stubs/web; no log-in or
+// loaded info is left from an earlier test, as in a new process.
 public abstract class OnlineTest : GameTest
 {
+    protected readonly string WebRoot;
+
     protected OnlineTest()
     {
         string dir = AppContext.BaseDirectory;
         while (!Directory.Exists(Path.Combine(dir, "stubs", "web"))) dir = Path.GetDirectoryName(dir);
-        Environment.SetEnvironmentVariable("WEB_ROOT", Path.Combine(dir, "stubs", "web"));
+        WebRoot = Path.Combine(dir, "stubs", "web");
+        Environment.SetEnvironmentVariable("WEB_ROOT", WebRoot);
+        BackendController.PlayFabId = null;
+        Loading.gameInfoLoaded = Loading.economyInfoLoaded = false;
     }
 
     // From the login popup: guest log-in, privacy consents, the name, then MainMenu.
@@ -125,5 +131,98 @@ public class OnlineStartTests : OnlineTest
         Assert.Equal("MainMenu", EngineHost.SceneName);
         Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
         Assert.Equal("Ann||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
+    }
+    [Fact]
+    public void LogsInWithFacebookAndOutFromTheMenus()
+    {
+        Start("Loading");
+        Run("call Loading.OnLoginToFacebookButton");
+        Assert.True(FacebookController.IsLoggedIn());
+        string id = BackendController.PlayFabId;
+        Assert.Equal(id, PlayerController.Instance.GetPlayerId());
+        Assert.True(Find<PrivacyGUI>().popup.activeInHierarchy);
+        Run("call PrivacyGUI.OnAccept");
+        Assert.True(Find<ProfileGUI>().panel.activeInHierarchy);
+        Run("set ProfileGUI.dialogPlayerNameInputField Ann");
+        Run("call Loading.OnCloseProfile");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+
+        Run("call MainMenu.OnFacebookLogout");
+        EngineHost.Run(1f);
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Assert.False(FacebookController.IsLoggedIn());
+        Assert.True(Find<Loading>().m_FacebookPopup.activeInHierarchy);
+        Run("call Loading.OnLoginToFacebookButton");
+        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.Equal(id, BackendController.PlayFabId);
+
+        Run("call EconomicGUI.OnFacebookLogin");
+        EngineHost.Run(1f);
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Assert.False(FacebookController.IsLoggedIn());
+    }
+    [Fact]
+    public void EditsTheProfileFromTheMainMenu()
+    {
+        StartOnline();
+        Assert.False(Find<ZodiacGUI>().panel.activeInHierarchy);
+        Assert.Equal(DateTime.MinValue, PlayerController.Instance.Player.tomZodi);
+        Run("call MainMenu.OnDialogProfileOpen");
+        ProfileGUI profile = Find<ProfileGUI>();
+        Assert.Equal(BackendController.PlayFabId, TextOf(profile.dialogPlayerIdText));
+        Assert.Equal("0/30", TextOf(profile.dialogPlayerXpText));
+        Run("set AvatarToggle[5].toggle true");
+        Run("set ProfileGUI.birthdayDay 21");
+        Run("set ProfileGUI.birthdayMonth 3");
+        Assert.Equal("sign0", profile.signRawImage.texture.name);
+        Run("set ProfileGUI.dialogPlayerNameInputField Bo");
+        Run("call MainMenu.OnDialogProfileClose");
+
+        Assert.False(profile.panel.activeInHierarchy);
+        Assert.Equal("avatar05", profile.playerImage.texture.name);
+        Assert.Equal("Bo", TextOf(profile.playerNameText));
+        Assert.Equal("Bo||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
+        EngineHost.Reset();
+        Start("Loading");
+        Run("call Loading.ConnectBackendWithCustomID");
+        EngineHost.Run(1f);
+        Player player = PlayerController.Instance.Player;
+        Assert.Equal((5, 21, 3, "Bo"), (player.avatar, player.birthDay, player.birthMonth, player.playerName));
+    }
+
+    [Theory]
+    [InlineData(20, 3, 11)]
+    [InlineData(21, 3, 0)]
+    [InlineData(22, 12, 9)]
+    public void GivesTheSignThatStartsAfterTheLastDayOfTheMonthsFirstSign(int day, int month, int sign)
+    {
+        Assert.Equal(sign, UtilsBingo.GetSignByDate(day, month));
+    }
+    [Fact]
+    public void OpensTheNewVersionPopupWhenTheServedGameInfoIsNewer()
+    {
+        string web = Path.Combine(DataPath, "web");
+        foreach (string file in Directory.GetFiles(WebRoot, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(web, Path.GetRelativePath(WebRoot, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.WriteAllText(copy, File.ReadAllText(file).Replace("\"version\": 1.29,", "\"version\": 1.3,"));
+        }
+        Environment.SetEnvironmentVariable("WEB_ROOT", web);
+        Start("Loading");
+
+        Loading loading = Find<Loading>();
+        Assert.True(loading.m_NewVersionPopup.activeInHierarchy);
+        Assert.False(loading.m_FacebookPopup.activeInHierarchy);
+        Assert.Equal("support@game.example", TextOf(loading.m_NewVersionEmail));
+        Assert.Equal("www.facebook.com/examplegame/", TextOf(loading.m_NewVersionFBPage));
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        Run("call Loading.OpenUpdateSite");
+        Console.SetOut(console);
+        Assert.Contains("OpenURL market://details?id=com.example.game", output.ToString());
     }
 }
