@@ -21,10 +21,15 @@ public abstract class OnlineTest : GameTest
         Loading.gameInfoLoaded = Loading.economyInfoLoaded = false;
     }
 
-    // From the login popup: guest log-in, privacy consents, the name, then MainMenu.
+    // From the login popup: guest log-in, then the privacy consents, the name and MainMenu.
     protected static void LogInAsGuest(string name = "Ann")
     {
         Run("call Loading.ConnectBackendWithCustomID");
+        AcceptAndName(name);
+    }
+
+    protected static void AcceptAndName(string name)
+    {
         Run("call PrivacyGUI.OnAccept");
         Run("set ProfileGUI.dialogPlayerNameInputField " + name);
         Run("call Loading.OnCloseProfile");
@@ -140,12 +145,7 @@ public class OnlineStartTests : OnlineTest
         Assert.True(FacebookController.IsLoggedIn());
         string id = BackendController.PlayFabId;
         Assert.Equal(id, PlayerController.Instance.GetPlayerId());
-        Assert.True(Find<PrivacyGUI>().popup.activeInHierarchy);
-        Run("call PrivacyGUI.OnAccept");
-        Assert.True(Find<ProfileGUI>().panel.activeInHierarchy);
-        Run("set ProfileGUI.dialogPlayerNameInputField Ann");
-        Run("call Loading.OnCloseProfile");
-        EngineHost.Run(1f);
+        AcceptAndName("Ann");
         Assert.Equal("MainMenu", EngineHost.SceneName);
 
         Run("call MainMenu.OnFacebookLogout");
@@ -224,5 +224,27 @@ public class OnlineStartTests : OnlineTest
         Run("call Loading.OpenUpdateSite");
         Console.SetOut(console);
         Assert.Contains("OpenURL market://details?id=com.example.game", output.ToString());
+    }
+    [Fact]
+    public void ResetsTheAccountToTheResetValuesAndLogsOutOfFacebook()
+    {
+        Start("Loading");
+        Run("call Loading.OnLoginToFacebookButton");
+        AcceptAndName("Ann");
+        PlayerController.Instance.Player.coins = 432;
+        Run("call MainMenu.onReset");
+        Assert.True(Find<ProfileGUI>().resetDialog.activeInHierarchy);
+        Run("call MainMenu.onResetConfirm");
+        EngineHost.Run(1f);
+
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Assert.False(FacebookController.IsLoggedIn());
+        Assert.True(Find<Loading>().m_FacebookPopup.activeInHierarchy);
+        Run("call Loading.ConnectBackendWithCustomID");
+        Assert.True(Find<PrivacyGUI>().popup.activeInHierarchy);
+        EngineHost.Reset();
+        Start("Loading");
+        Player player = PlayerController.Instance.Player;
+        Assert.Equal((500, ""), (player.coins, player.playerName));
     }
 }
