@@ -21,13 +21,13 @@ public abstract class OnlineTest : GameTest
         Loading.gameInfoLoaded = Loading.economyInfoLoaded = false;
     }
 
-    // From the login popup: guest log-in, then the privacy consents, the name and MainMenu.
-    protected static void LogInAsGuest(string name = "Ann")
+    protected static void StartAsGuest()
     {
+        Start("Loading");
         Run("call Loading.ConnectBackendWithCustomID");
-        AcceptAndName(name);
     }
 
+    // After a first log-in: the privacy consents, the name, then MainMenu.
     protected static void AcceptAndName(string name)
     {
         Run("call PrivacyGUI.OnAccept");
@@ -38,8 +38,23 @@ public abstract class OnlineTest : GameTest
 
     protected static void StartOnline()
     {
-        Start("Loading");
-        LogInAsGuest();
+        StartAsGuest();
+        AcceptAndName("Ann");
+    }
+
+    // A new start with the same DATA_PATH and a guest log-in (the PlayFab stand-in starts empty).
+    protected static void Restart()
+    {
+        EngineHost.Reset();
+        StartAsGuest();
+        EngineHost.Run(1f);
+    }
+
+    protected static void AssertSignedOutAtTheLoginPopup()
+    {
+        Assert.Equal("Loading", EngineHost.SceneName);
+        Assert.False(FacebookController.IsLoggedIn());
+        Assert.True(Find<Loading>().m_FacebookPopup.activeInHierarchy);
     }
 
     protected static string DisplayName()
@@ -62,7 +77,8 @@ public class OnlineStartTests : OnlineTest
         Assert.False(loading.m_OfflinePopup.activeInHierarchy);
         Assert.Equal(0.45f, loading.m_Slider.value, 3);
 
-        LogInAsGuest();
+        Run("call Loading.ConnectBackendWithCustomID");
+        AcceptAndName("Ann");
 
         Assert.Equal("MainMenu", EngineHost.SceneName);
         Assert.True(PlayerController.online);
@@ -81,21 +97,17 @@ public class OnlineStartTests : OnlineTest
         Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
         Assert.Empty(EngineHost.Errors);
     }
+
     [Fact]
     public void AsksThePrivacyConsentsOnceAndReopensThemFromTheSettings()
     {
-        Start("Loading");
-        Run("call Loading.ConnectBackendWithCustomID");
+        StartAsGuest();
         PrivacyGUI privacy = Find<PrivacyGUI>();
         Assert.True(privacy.popup.activeInHierarchy);
         Run("set PrivacyGUI.adsConsentToggle false");
-        Run("call PrivacyGUI.OnAccept");
+        AcceptAndName("Ann");
 
-        Assert.False(privacy.popup.activeInHierarchy);
-        Assert.True(Find<ProfileGUI>().panel.activeInHierarchy);
-        Run("set ProfileGUI.dialogPlayerNameInputField Ann");
-        Run("call Loading.OnCloseProfile");
-        EngineHost.Run(1f);
+        Assert.Equal("MainMenu", EngineHost.SceneName);
         Run("call EconomicGUI.OpenPanelSettings");
         Run("call EconomicGUI.OnClickPrivacy");
         privacy = Find<PrivacyGUI>();
@@ -105,20 +117,17 @@ public class OnlineStartTests : OnlineTest
         Run("call PrivacyGUI.OnAccept");
         Assert.True(Find<EconomicGUI>().m_SettingsGUI.panel.activeInHierarchy);
 
-        EngineHost.Reset();
-        Start("Loading");
-        Run("call Loading.ConnectBackendWithCustomID");
-        EngineHost.Run(1f);
+        Restart();
         Assert.Equal("MainMenu", EngineHost.SceneName);
         Player player = PlayerController.Instance.Player;
         Assert.False(player.gdprAdsConsent);
         Assert.False(player.gdprAnalyticsConsent);
     }
+
     [Fact]
     public void TakesOnlyANonEmptyNameAndSendsItAsTheDisplayName()
     {
-        Start("Loading");
-        Run("call Loading.ConnectBackendWithCustomID");
+        StartAsGuest();
         Run("call PrivacyGUI.OnAccept");
         ProfileGUI profile = Find<ProfileGUI>();
         Assert.True(profile.panel.activeInHierarchy);
@@ -137,6 +146,7 @@ public class OnlineStartTests : OnlineTest
         Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
         Assert.Equal("Ann||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
     }
+
     [Fact]
     public void LogsInWithFacebookAndOutFromTheMenus()
     {
@@ -150,9 +160,7 @@ public class OnlineStartTests : OnlineTest
 
         Run("call MainMenu.OnFacebookLogout");
         EngineHost.Run(1f);
-        Assert.Equal("Loading", EngineHost.SceneName);
-        Assert.False(FacebookController.IsLoggedIn());
-        Assert.True(Find<Loading>().m_FacebookPopup.activeInHierarchy);
+        AssertSignedOutAtTheLoginPopup();
         Run("call Loading.OnLoginToFacebookButton");
         EngineHost.Run(1f);
         Assert.Equal("MainMenu", EngineHost.SceneName);
@@ -160,9 +168,9 @@ public class OnlineStartTests : OnlineTest
 
         Run("call EconomicGUI.OnFacebookLogin");
         EngineHost.Run(1f);
-        Assert.Equal("Loading", EngineHost.SceneName);
-        Assert.False(FacebookController.IsLoggedIn());
+        AssertSignedOutAtTheLoginPopup();
     }
+
     [Fact]
     public void EditsTheProfileFromTheMainMenu()
     {
@@ -184,10 +192,7 @@ public class OnlineStartTests : OnlineTest
         Assert.Equal("avatar05", profile.playerImage.texture.name);
         Assert.Equal("Bo", TextOf(profile.playerNameText));
         Assert.Equal("Bo||" + BackendController.PlayFabId.Substring(0, 4), DisplayName());
-        EngineHost.Reset();
-        Start("Loading");
-        Run("call Loading.ConnectBackendWithCustomID");
-        EngineHost.Run(1f);
+        Restart();
         Player player = PlayerController.Instance.Player;
         Assert.Equal((5, 21, 3, "Bo"), (player.avatar, player.birthDay, player.birthMonth, player.playerName));
     }
@@ -200,6 +205,7 @@ public class OnlineStartTests : OnlineTest
     {
         Assert.Equal(sign, UtilsBingo.GetSignByDate(day, month));
     }
+
     [Fact]
     public void OpensTheNewVersionPopupWhenTheServedGameInfoIsNewer()
     {
@@ -225,6 +231,7 @@ public class OnlineStartTests : OnlineTest
         Console.SetOut(console);
         Assert.Contains("OpenURL market://details?id=com.example.game", output.ToString());
     }
+
     [Fact]
     public void ResetsTheAccountToTheResetValuesAndLogsOutOfFacebook()
     {
@@ -237,13 +244,10 @@ public class OnlineStartTests : OnlineTest
         Run("call MainMenu.onResetConfirm");
         EngineHost.Run(1f);
 
-        Assert.Equal("Loading", EngineHost.SceneName);
-        Assert.False(FacebookController.IsLoggedIn());
-        Assert.True(Find<Loading>().m_FacebookPopup.activeInHierarchy);
+        AssertSignedOutAtTheLoginPopup();
         Run("call Loading.ConnectBackendWithCustomID");
         Assert.True(Find<PrivacyGUI>().popup.activeInHierarchy);
-        EngineHost.Reset();
-        Start("Loading");
+        Restart();
         Player player = PlayerController.Instance.Player;
         Assert.Equal((500, ""), (player.coins, player.playerName));
     }
