@@ -87,6 +87,7 @@ public static partial class Scenes
     {
         ProfileGUI profile = Build.Add<ProfileGUI>("ProfileGUI");
         profile.panel = Build.Obj("panel", profile.transform, false);
+        // The profile dialog's fields sit in its panel.
         foreach (string name in new[] { "dialogPlayerNameText", "dialogPlayerImage", "dialogPlayerLevelText", "dialogPlayerXpSlider",
             "dialogPlayerXpText", "dialogTotalGamesText", "dialogBingosText", "dialogDoubleLinesText", "dialogLinesText", "dialogPeriodBingosText",
             "dialogPeriodDoubleLinesText", "dialogPeriodLinesText", "dialogPeriodCoinsText", "dialogPlayerIdText", "dialogPlayerNameInputField",
@@ -101,6 +102,7 @@ public static partial class Scenes
         avatar.toggle = prefab.AddComponent<Toggle>();
         avatar.background = prefab.AddComponent<Image>();
         avatar.fbImage = Build.Add<RawImage>("fbImage", prefab.transform, false);
+        // A closure on the AvatarToggle itself: Instantiate points each copy's listener at the copy.
         avatar.toggle.onValueChanged.AddListener(isOn => avatar.OnValueChange());
         profile.avatarTogglePrefab = prefab;
         profile.signs = Build.Assets<Texture2D>("sign", 12);
