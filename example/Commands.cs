@@ -22,7 +22,7 @@ public static class Commands
                 case "call":
                     return Frame(Call(words[1], words.Skip(2).ToArray()));
                 case "set":
-                    return Frame(Set(words[1], string.Join(" ", words.Skip(2))));
+                    return Frame(Set(words[1], string.Join(" ", words.Skip(2)).Trim('"')));
                 case "key":
                     EngineHost.PressKey(Enum.Parse<KeyCode>(words[1]));
                     return Frame("pressed " + words[1]);

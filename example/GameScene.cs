@@ -72,6 +72,7 @@ public static partial class Scenes
         };
         broadcaster.m_ElementsBrodcastGUI.rankingGUI.rankingItemPrefab = Build.Prefab("RankingItem");
         broadcaster.m_ElementsBrodcastGUI.rankingGUI.rankingItemPrefab.AddComponent<RankingItemGUI>();
+        TutorialAndSocial(game, broadcaster.m_ElementsBrodcastGUI.socialChatGUI);
         Economic();
         Sound();
         Build.Add<EventSystem>("EventSystem");

@@ -39,6 +39,7 @@ public static partial class Scenes
             difuminators = Build.Objs("difuminator", 7, t)
         };
         menu.m_FreeTicketsButton = Build.Add<Button>("m_FreeTicketsButton", t).gameObject;
+        menu.m_Tutorial = new MainMenu.TutorialGUI { panel = Build.Obj("tutorialPanel", t, false) };
         menu.m_OnlineGUI = new MainMenu.OnlineGUI { offlineText = Build.Label("offlineText", "No connection: offline mode", t, false).gameObject };
         Transform roomTypes = Build.Add<ToggleGroup>("RoomTypeToggleGroup", t).transform;
         menu.m_PrivateRoomsGUI = new MainMenu.PrivateRoomsGUI

@@ -177,7 +177,6 @@ public abstract class BingoRoom<T> : Singleton<T>, IBingoRoom where T : MonoBeha
     {
         cards[playerId][numcard].daubNumber(number);
         CheckCardPlayerRanking(playerId, numcard);
-        TutorialContinue = true;
     }
 
     // Calls
