@@ -5,7 +5,7 @@ using Xunit;
 
 public class OfflineGameTests : GameTest
 {
-    static void EnterRoom(int room)
+    internal static void EnterRoom(int room)
     {
         Start("Loading");
         Run("call Loading.OnPlayOfflineOK");

@@ -11,14 +11,6 @@ public class TutorialChatTests : GameTest
         EngineHost.Run(2f);
     }
 
-    static void Room(int room)
-    {
-        Menu();
-        Run("call MainMenu.onSkipTutorial");
-        Run("call MainMenu.onGame " + room);
-        EngineHost.Run(2f);
-    }
-
     static void Daub(string card)
     {
         CardGUI gui = Find<CardGUI>(card + "/CardGUI");
@@ -63,11 +55,11 @@ public class TutorialChatTests : GameTest
 
         Assert.Equal("Well done! Now you know how to play bingo.", TextOf(Find<GameGUI>().m_TutorialEndText));
         Assert.False(PlayerController.Instance.Player.tutorial);
+        Assert.Empty(EngineHost.Errors);
         EngineHost.Reset();
         Menu();
         Assert.False(PlayerController.Instance.Player.tutorial);
         Assert.False(Find<MainMenu>().m_Tutorial.panel.activeInHierarchy);
-        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -142,7 +134,7 @@ public class TutorialChatTests : GameTest
     [Fact]
     public void ChatMessagesAndStickersShowInTheRoomChat()
     {
-        Room(0);
+        OfflineGameTests.EnterRoom(0);
         Run("call SocialChatGUI.OnOpenXat");
         ChatGUI chat = Find<ChatGUI>();
         Assert.True(chat.gameObject.activeInHierarchy);
@@ -179,7 +171,7 @@ public class TutorialChatTests : GameTest
     [Fact]
     public void ThePlayersListShowsThePlayerAndTheBotsOrderedByWins()
     {
-        Room(0);
+        OfflineGameTests.EnterRoom(0);
         Run("call GameGUI.SelectCards 0");
         for (int i = 0; i < 300 && RoomController.Instance.GetGameState() != GameState.Line; i++)
         {
