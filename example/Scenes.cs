@@ -41,6 +41,7 @@ public static partial class Scenes
         Transform t = menu.transform;
         Menu(menu);
         menu.m_FreeTicketsButton = Build.Add<Button>("m_FreeTicketsButton", t).gameObject;
+        menu.m_Tutorial = new MainMenu.TutorialGUI { panel = Build.Obj("tutorialPanel", t, false) };
         menu.m_OnlineGUI = new MainMenu.OnlineGUI { offlineText = Build.Label("offlineText", "No connection: offline mode", t, false).gameObject };
         Profile();
         Economic();
