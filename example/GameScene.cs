@@ -50,8 +50,7 @@ public static partial class Scenes
             playerRawImage = Build.Add<RawImage>("playerRawImage", call.transform)
         };
         game.m_GameEndGUI = GameEnd(t);
-        game.m_ReportPlayerGUI = new GameGUI.ReportPlayerGUI { comment = Build.Add<InputField>("comment", t) };
-        Build.OnChange(game.m_ReportPlayerGUI.comment.onValueChanged, game.OnCommentChange);
+        ReportPlayer(game);
 
         RoomBroadcaster broadcaster = Build.Add<RoomBroadcaster>("RoomBroadcaster");
         GameInfoGUI waitingNextGame = Info("GameInfoWaitingNextGameGUI", game.m_RoomCommonGUI.gameInfoWaitingNextGame.transform);
@@ -193,6 +192,7 @@ public static partial class Scenes
         players.m_PlayerItemPrefab.AddComponent<PlayerItemGUI>();
         players.m_PlayerNotificationsPrefab = Build.Prefab("PlayerNotifications");
         players.m_PlayerNotificationsPrefab.AddComponent<PlayerNotificationsGUI>();
+        Players(players);
         return social;
     }
 

@@ -169,6 +169,8 @@ public static partial class Scenes
             panel_anim = Build.Panel("leaderboardPanel", t, economic.OnFinishOpenPanelLeaderboardLoadLeaderboards, economic.ClosePanelLeaderboard)
         };
         economic.m_LeaderboardGUI.panel = economic.m_LeaderboardGUI.panel_anim.gameObject;
+        Friends(economic.m_FriendsGUI);
+        Leaderboard(economic.m_LeaderboardGUI);
         return economic;
     }
 

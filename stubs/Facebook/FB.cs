@@ -77,6 +77,7 @@ namespace Facebook.Unity
             string mediaSource = "",
             FacebookDelegate<IShareResult> callback = null)
         {
+            Debug.Log("[FB] FeedShare " + linkCaption + ": " + linkDescription);
             callback?.Invoke(new Result(null, true));
         }
 

@@ -19,6 +19,8 @@ namespace PlayFab
             EngineHost.Resetting += Reset;
         }
 
+        public static IReadOnlyList<PlayerReport> Reports { get { return s_Reports; } }
+
         public static void Reset()
         {
             s_Accounts.Clear();

@@ -37,8 +37,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IShown
     {
+        string IShown.Shown() { return interactable ? null : "not interactable"; }
     }
 
     public class Toggle : Selectable, IShown
