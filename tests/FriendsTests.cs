@@ -44,9 +44,20 @@ public class FriendsTests : OnlineTest
         return content.GetComponentsInChildren<T>().Select(row => string.Join(" ", row.GetComponentsInChildren<UnityEngine.UI.Text>().Select(text => text.text))).ToArray();
     }
 
-    static string[] Friends(string json)
+    // Bob is the player's friend in PlayFab; the friends panel opens.
+    static string OpenFriendsWithBob()
     {
-        Run("server friends {\"friends\":[" + json + "]}");
+        string bob = Account("Bob", 0, 0);
+        StartOnline();
+        PlayFabClientAPI.AddFriend(new AddFriendRequest { FriendPlayFabId = bob }, null, null);
+        Run("call EconomicGUI.OpenPanelFriends");
+        return bob;
+    }
+
+    // The server's answer to findFriends; the rows of the list.
+    static string[] Friends(string bob, bool online, string room)
+    {
+        Run("server friends {\"friends\":[{\"userId\":\"" + bob + "\",\"isOnline\":" + (online ? "true" : "false") + ",\"room\":\"" + room + "\"}]}");
         return Rows<FriendItemGUI>(Find<FriendsContent>());
     }
 
@@ -126,15 +137,12 @@ public class FriendsTests : OnlineTest
     [Fact]
     public void TheFriendsListShowsWhereTheFriendsAreAndTheUnlockedBots()
     {
-        string bob = Account("Bob", 0, 0);
-        StartOnline();
-        PlayFabClientAPI.AddFriend(new AddFriendRequest { FriendPlayFabId = bob }, null, null);
-        Run("call EconomicGUI.OpenPanelFriends");
+        string bob = OpenFriendsWithBob();
         Assert.Equal(new List<string> { bob }, GameServer.Emitted.Last(e => e.Event == "findFriends").Args[0]);
 
-        Assert.Equal(new[] { "Bob Online 75", "Offline Lucy", "Offline Max" }, Friends("{\"userId\":\"" + bob + "\",\"isOnline\":true,\"room\":\"Online75\"}"));
-        Assert.Equal(new[] { "Bob Lobby" }, Friends("{\"userId\":\"" + bob + "\",\"isOnline\":true,\"room\":\"\"}").Take(1));
-        Friends("{\"userId\":\"" + bob + "\",\"isOnline\":false,\"room\":\"\"}");
+        Assert.Equal(new[] { "Bob Online 75", "Offline Lucy", "Offline Max" }, Friends(bob, true, "Online75"));
+        Assert.Equal(new[] { "Bob Lobby" }, Friends(bob, true, "").Take(1));
+        Friends(bob, false, "");
         Assert.True(Find<FriendItemGUI>().offlineText.activeInHierarchy);
 
         Run("call EconomicGUI.OnInvite");
@@ -144,11 +152,8 @@ public class FriendsTests : OnlineTest
     [Fact]
     public void RemovesAFriendFromTheListAfterTheConfirmation()
     {
-        string bob = Account("Bob", 0, 0);
-        StartOnline();
-        PlayFabClientAPI.AddFriend(new AddFriendRequest { FriendPlayFabId = bob }, null, null);
-        Run("call EconomicGUI.OpenPanelFriends");
-        Friends("{\"userId\":\"" + bob + "\",\"isOnline\":false,\"room\":\"\"}");
+        string bob = OpenFriendsWithBob();
+        Friends(bob, false, "");
         FriendDeleteDialogGUI dialog = Find<EconomicGUI>().m_FriendsGUI.friendDeleteDialogGUI;
         Run("call FriendItemGUI.OnDelete");
         Assert.Equal("Bob", TextOf(dialog.playerNameText));
