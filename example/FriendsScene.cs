@@ -1,4 +1,5 @@
-// The friends and leaderboard panels of EconomicGUI (MainMenu and Game, see Scenes.cs): lists, row prefabs, the delete dialog.
+// The friends and leaderboard panels of EconomicGUI (MainMenu and Game, see Scenes.cs), and the Game scene's players list
+// and report popups: lists, row prefabs, the delete dialog, the panel's move-in loading the friends list.
 using UnityEngine;
 using UnityEngine.UI;
 
