@@ -38,7 +38,7 @@ public static partial class Scenes
             dayIndicators = Build.Objs("dayIndicator", 7, t),
             difuminators = Build.Objs("difuminator", 7, t)
         };
-        menu.m_FreeTicketsButton = Build.Add<Button>("m_FreeTicketsButton", t).gameObject;
+        menu.m_FreeTicketsButton = FreeTicketsButton(t);
         menu.m_OnlineGUI = new MainMenu.OnlineGUI { offlineText = Build.Label("offlineText", "No connection: offline mode", t, false).gameObject };
         Transform roomTypes = Build.Add<ToggleGroup>("RoomTypeToggleGroup", t).transform;
         menu.m_PrivateRoomsGUI = new MainMenu.PrivateRoomsGUI
@@ -151,6 +151,7 @@ public static partial class Scenes
             panel_anim = Build.Panel("leaderboardPanel", t, economic.OnFinishOpenPanelLeaderboardLoadLeaderboards, economic.ClosePanelLeaderboard)
         };
         economic.m_LeaderboardGUI.panel = economic.m_LeaderboardGUI.panel_anim.gameObject;
+        Shop(economic);
         return economic;
     }
 

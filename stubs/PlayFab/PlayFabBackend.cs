@@ -6,9 +6,6 @@ namespace PlayFab
 {
     public static class PlayFabBackend
     {
-        // Only a test may turn this on: then ValidateGooglePlayPurchase accepts every receipt.
-        public static bool PurchasesValid;
-
         internal static readonly List<Account> s_Accounts = new List<Account>();
         internal static readonly List<PlayerReport> s_Reports = new List<PlayerReport>();
         internal static Account s_Current;
@@ -25,7 +22,6 @@ namespace PlayFab
             s_Reports.Clear();
             s_Current = null;
             s_Sequence = 0;
-            PurchasesValid = false;
             PlayFabSettings.TitleId = null;
         }
 

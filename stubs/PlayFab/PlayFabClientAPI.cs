@@ -162,7 +162,7 @@ namespace PlayFab
             {
                 return;
             }
-            if (!PlayFabBackend.PurchasesValid)
+            if (!UnityEngine.Purchasing.UnityPurchasing.CompletePurchases)
             {
                 Fail(errorCallback, PlayFabErrorCode.InvalidReceipt, "Receipt is invalid");
                 return;

@@ -1,4 +1,5 @@
-// Stand-in for Unity IAP's store: purchases are declined unless a test set UnityPurchasing.CompletePurchases.
+// Stand-in for Unity IAP's store: it has no catalogue, so no product is for sale unless a test set
+// UnityPurchasing.CompletePurchases; then purchases complete.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -92,7 +93,7 @@ namespace UnityEngine.Purchasing
 
         public ProductMetadata metadata { get; private set; }
 
-        public bool availableToPurchase { get { return true; } }
+        public bool availableToPurchase { get { return UnityPurchasing.CompletePurchases; } }
 
         public string receipt { get; internal set; }
 
@@ -136,11 +137,6 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
-            if (!UnityPurchasing.CompletePurchases)
-            {
-                m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                return;
-            }
             string transactionId = "GPA.standin-" + (++UnityPurchasing.s_Transactions);
             string purchase = JsonSerializer.Serialize(new Dictionary<string, object>
             {

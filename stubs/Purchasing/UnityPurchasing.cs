@@ -10,7 +10,8 @@ namespace UnityEngine.Purchasing
 
         static UnityPurchasing() { EngineHost.Resetting += Reset; }
 
-        // A test's switch: InitiatePurchase completes purchases (ProcessPurchase with a receipt) instead of declining them.
+        // A test's switch: the products are for sale, InitiatePurchase completes them (ProcessPurchase with a receipt) and
+        // PlayFab's ValidateGooglePlayPurchase accepts the receipts.
         public static bool CompletePurchases { get; set; }
 
         public static void Reset()
