@@ -9,6 +9,12 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
+    // No PlayFab log-in is left from an earlier online test: these start offline.
+    public ShopTests()
+    {
+        BackendController.PlayFabId = null;
+    }
+
     static Player StartMenu(bool again = false)
     {
         Start("Loading");
@@ -270,5 +276,27 @@ public class ShopTests : GameTest
         actions.CollectActionReward(code, 0, 0);
         actions.CheckRewardedActions();
         Assert.Equal(ActionState.Collected, actions.GetActionState(code));
+    }
+}
+
+public class OnlineShopTests : OnlineTest
+{
+    [Fact]
+    public void AnOnlinePurchaseIsValidatedByTheBackendBeforeItIsCredited()
+    {
+        StartOnline();
+        Player player = PlayerController.Instance.Player;
+        int coins = player.coins;
+        UnityPurchasing.CompletePurchases = true;
+
+        Run("call EconomicGUI.OpenPanelCoins");
+        Run("call EconomicGUI.BuyCoins 2");
+        EngineHost.Run(1f);
+
+        Assert.Equal((coins + 12000).ToString(), TextOf(Find<EconomicGUI>().m_CurrenciesGUI.coinsText));
+        string saved = null;
+        PlayFab.PlayFabClientAPI.GetUserData(new PlayFab.ClientModels.GetUserDataRequest(), result => saved = result.Data["coins"].Value, error => { });
+        Assert.Equal((coins + 12000).ToString(), saved);
+        Assert.True(player.isPayer);
     }
 }
