@@ -40,7 +40,7 @@ public static partial class Scenes
         MainMenu menu = Build.Add<MainMenu>("MainMenu");
         Transform t = menu.transform;
         Menu(menu);
-        menu.m_FreeTicketsButton = Build.Add<Button>("m_FreeTicketsButton", t).gameObject;
+        menu.m_FreeTicketsButton = FreeTicketsButton(t);
         menu.m_Tutorial = new MainMenu.TutorialGUI { panel = Build.Obj("tutorialPanel", t, false) };
         menu.m_OnlineGUI = new MainMenu.OnlineGUI { offlineText = Build.Label("offlineText", "No connection: offline mode", t, false).gameObject };
         Profile();
@@ -118,6 +118,7 @@ public static partial class Scenes
         economic.m_LeaderboardGUI.panel = economic.m_LeaderboardGUI.panel_anim.gameObject;
         Friends(economic.m_FriendsGUI);
         Leaderboard(economic.m_LeaderboardGUI);
+        Shop(economic);
         return economic;
     }
 

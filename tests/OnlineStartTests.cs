@@ -18,6 +18,7 @@ public abstract class OnlineTest : GameTest
         WebRoot = Path.Combine(dir, "stubs", "web");
         Environment.SetEnvironmentVariable("WEB_ROOT", WebRoot);
         BackendController.PlayFabId = null;
+        BackendController.leaderboardPosition = BackendController.friendLeaderboardPosition = BackendController.leaderboardRoomPosition = 0;
         Loading.gameInfoLoaded = Loading.economyInfoLoaded = false;
     }
 
