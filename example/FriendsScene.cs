@@ -43,7 +43,6 @@ public static partial class Scenes
 
     static void Players(PlayersGUI players)
     {
-        players.m_PlayersContent = Build.Obj("m_PlayersContent", players.transform);
         players.m_ReportPlayer = Build.Obj("m_ReportPlayer", players.transform, false);
         players.m_ReportPlayerName = Build.Add<Text>("m_ReportPlayerName", players.m_ReportPlayer.transform);
         players.m_ReportPlayerImage = Build.Add<RawImage>("m_ReportPlayerImage", players.m_ReportPlayer.transform);

@@ -75,6 +75,7 @@ public static partial class Scenes
         TutorialAndSocial(game, broadcaster.m_ElementsBrodcastGUI.socialChatGUI);
         Economic();
         Sound();
+        Privacy();
         Build.Add<EventSystem>("EventSystem");
     }
 

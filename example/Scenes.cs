@@ -27,10 +27,7 @@ public static partial class Scenes
         loading.m_FacebookPopup = Build.Obj("m_FacebookPopup", loading.transform, false);
         loading.m_FacebookCloseButton = Build.Obj("m_FacebookCloseButton", loading.m_FacebookPopup.transform);
         Profile();
-        PrivacyGUI privacy = Build.Add<PrivacyGUI>("PrivacyGUI");
-        privacy.popup = Build.Obj("popup", privacy.transform, false);
-        privacy.adsConsentToggle = Build.Add<Toggle>("adsConsentToggle", privacy.popup.transform);
-        privacy.analyticsConsentToggle = Build.Add<Toggle>("analyticsConsentToggle", privacy.popup.transform);
+        Privacy();
         Build.Add<InitializeUGS>("InitializeUGS");
         Build.Add<EventSystem>("EventSystem");
     }
@@ -47,8 +44,16 @@ public static partial class Scenes
         Economic();
         Build.Add<ZodiacGUI>("ZodiacGUI");
         Sound();
-        Build.Add<PrivacyGUI>("PrivacyGUI");
+        Privacy();
         Build.Add<EventSystem>("EventSystem");
+    }
+
+    static void Privacy()
+    {
+        PrivacyGUI privacy = Build.Add<PrivacyGUI>("PrivacyGUI");
+        privacy.popup = Build.Obj("popup", privacy.transform, false);
+        privacy.adsConsentToggle = Build.Add<Toggle>("adsConsentToggle", privacy.popup.transform);
+        privacy.analyticsConsentToggle = Build.Add<Toggle>("analyticsConsentToggle", privacy.popup.transform);
     }
 
     static ProfileGUI Profile()
