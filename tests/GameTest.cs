@@ -17,6 +17,9 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("WEB_ROOT", null);
         Environment.SetEnvironmentVariable("RANDOM_SEED", "7");
         EngineHost.Reset();
+        // The backend's statics outlive a scene, as in one run of the game: each test starts as a new run.
+        BackendController.PlayFabId = null;
+        BackendController.leaderboardPosition = BackendController.friendLeaderboardPosition = BackendController.leaderboardRoomPosition = 0;
     }
 
     protected static void Start(string scene)

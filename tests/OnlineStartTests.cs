@@ -17,8 +17,6 @@ public abstract class OnlineTest : GameTest
         while (!Directory.Exists(Path.Combine(dir, "stubs", "web"))) dir = Path.GetDirectoryName(dir);
         WebRoot = Path.Combine(dir, "stubs", "web");
         Environment.SetEnvironmentVariable("WEB_ROOT", WebRoot);
-        BackendController.PlayFabId = null;
-        BackendController.leaderboardPosition = BackendController.friendLeaderboardPosition = BackendController.leaderboardRoomPosition = 0;
         Loading.gameInfoLoaded = Loading.economyInfoLoaded = false;
     }
 

@@ -8,12 +8,6 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
-    // No PlayFab log-in is left from an earlier online test: these start offline.
-    public ShopTests()
-    {
-        BackendController.PlayFabId = null;
-    }
-
     static Player StartMenu(bool again = false)
     {
         Start("Loading");
