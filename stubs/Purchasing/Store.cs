@@ -137,6 +137,11 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
+            if (!UnityPurchasing.CompletePurchases)
+            {
+                m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                return;
+            }
             string transactionId = "GPA.standin-" + (++UnityPurchasing.s_Transactions);
             string purchase = JsonSerializer.Serialize(new Dictionary<string, object>
             {
