@@ -1,6 +1,5 @@
 // The MainMenu scene's menu parts: room tiles, daily reward, private rooms, locked room, exit and contact dialogs,
 // rate popups and decoration; and the settings and collections panels of EconomicGUI.
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -84,16 +83,5 @@ public static partial class Scenes
         In(panel, collections, "rewardCoinsText", "rewardTicketsText", "prevButton", "nextButton");
         collections.completeText = Build.Label("completeText", "Complete the collection for a daily bonus", panel);
         collections.completedText = Build.Label("completedText", "Collection completed: daily bonus", panel);
-    }
-
-    // Puts the named serialized fields of a group inside a panel: a GameObject field an inactive object, a UI
-    // component field an object carrying that component, as the scene file nests them.
-    static void In(Transform panel, object group, params string[] fields)
-    {
-        foreach (string name in fields)
-        {
-            FieldInfo field = group.GetType().GetField(name);
-            field.SetValue(group, field.FieldType == typeof(GameObject) ? Build.Obj(name, panel, false) : Build.Obj(name, panel).AddComponent(field.FieldType));
-        }
     }
 }

@@ -60,15 +60,12 @@ public static partial class Scenes
     {
         ProfileGUI profile = Build.Add<ProfileGUI>("ProfileGUI");
         profile.panel = Build.Obj("panel", profile.transform, false);
-        // The profile dialog's fields sit in its panel.
-        foreach (string name in new[] { "dialogPlayerNameText", "dialogPlayerImage", "dialogPlayerLevelText", "dialogPlayerXpSlider",
-            "dialogPlayerXpText", "dialogTotalGamesText", "dialogBingosText", "dialogDoubleLinesText", "dialogLinesText", "dialogPeriodBingosText",
-            "dialogPeriodDoubleLinesText", "dialogPeriodLinesText", "dialogPeriodCoinsText", "dialogPlayerIdText", "dialogPlayerNameInputField",
-            "dialogPlayerNamePlaceholder", "birthdayDay", "birthdayMonth", "signRawImage", "avatarsScrollbar", "dialogSignupButton" })
-        {
-            FieldInfo field = typeof(ProfileGUI).GetField(name);
-            field.SetValue(profile, Build.Obj(name, profile.panel.transform).AddComponent(field.FieldType));
-        }
+        In(profile.panel.transform, profile, "dialogPlayerNameText", "dialogPlayerImage", "dialogPlayerLevelText",
+            "dialogPlayerXpSlider", "dialogPlayerXpText", "dialogTotalGamesText", "dialogBingosText",
+            "dialogDoubleLinesText", "dialogLinesText", "dialogPeriodBingosText", "dialogPeriodDoubleLinesText",
+            "dialogPeriodLinesText", "dialogPeriodCoinsText", "dialogPlayerIdText", "dialogPlayerNameInputField",
+            "dialogPlayerNamePlaceholder", "birthdayDay", "birthdayMonth", "signRawImage", "avatarsScrollbar",
+            "dialogSignupButton");
         profile.avatarsContent = Build.Obj("avatarsContent", profile.panel.transform);
         GameObject prefab = Build.Prefab("AvatarToggle");
         AvatarToggle avatar = prefab.AddComponent<AvatarToggle>();
@@ -130,5 +127,16 @@ public static partial class Scenes
     static SoundController Sound()
     {
         return Build.Add<SoundController>("SoundController");
+    }
+
+    // Puts the named serialized fields of a group inside a panel: a GameObject field an inactive object, a UI
+    // component field an object carrying that component, as the scene file nests them.
+    static void In(Transform panel, object group, params string[] fields)
+    {
+        foreach (string name in fields)
+        {
+            FieldInfo field = group.GetType().GetField(name);
+            field.SetValue(group, field.FieldType == typeof(GameObject) ? Build.Obj(name, panel, false) : Build.Obj(name, panel).AddComponent(field.FieldType));
+        }
     }
 }

@@ -13,9 +13,9 @@ public static partial class Scenes
         Deals(currencies.panelEnergy, CurrencyType.Energy, 2);
         Deals(currencies.panelKeys, CurrencyType.Keys, 2);
         currencies.panelTicketsFreeDeal = Build.Obj("panelTicketsFreeDeal", currencies.panelTickets.transform, false);
-        Texts(currencies, currencies.panelTicketsFreeDeal.transform, "panelTicketsFreeDealReward");
+        In(currencies.panelTicketsFreeDeal.transform, currencies, "panelTicketsFreeDealReward");
         currencies.panelTicketsFreeDealButton = Build.Add<Button>("panelTicketsFreeDealButton", currencies.panelTicketsFreeDeal.transform);
-        Texts(economic.m_LimitedTimeDealGUI, economic.m_LimitedTimeDealGUI.panel.transform, "titleText", "percentOffText", "valueText",
+        In(economic.m_LimitedTimeDealGUI.panel.transform, economic.m_LimitedTimeDealGUI, "titleText", "percentOffText", "valueText",
             "priceText", "coinsText", "ticketsText", "energyText", "keysText", "time2ExpireText");
         EconomicGUI.ObjectivesGUI objectives = economic.m_ObjectivesGUI;
         objectives.popupContent = Build.Add<ObjectiveContent>("popupContent", objectives.panel.transform);
@@ -24,8 +24,8 @@ public static partial class Scenes
         ObjectiveGUI objective = prefab.AddComponent<ObjectiveGUI>();
         objective.coinsGameObject = Build.Obj("coinsGameObject", prefab.transform);
         objective.ticketGameObject = Build.Obj("ticketGameObject", prefab.transform);
-        Texts(objective, objective.coinsGameObject.transform, "coinsText");
-        Texts(objective, objective.ticketGameObject.transform, "ticketsText");
+        In(objective.coinsGameObject.transform, objective, "coinsText");
+        In(objective.ticketGameObject.transform, objective, "ticketsText");
         objective.doneImage = Build.Add<Selectable>("doneImage", prefab.transform, false).gameObject;
         objectives.popupContent.objectivePrefab = prefab;
     }
@@ -38,16 +38,7 @@ public static partial class Scenes
             deals[i].m_CurrencyType = type;
             deals[i].m_Deal = i;
             deals[i].m_OneTime = Build.Obj("m_OneTime", deals[i].transform, false);
-            Texts(deals[i], deals[i].m_OneTime.transform, "m_OneTimePrice", "m_OneTimeDealPrice");
-        }
-    }
-
-    // The named Text fields of a component or group, made where the scene holds them.
-    static void Texts(object holder, Transform parent, params string[] names)
-    {
-        foreach (string name in names)
-        {
-            holder.GetType().GetField(name).SetValue(holder, Build.Add<Text>(name, parent));
+            In(deals[i].m_OneTime.transform, deals[i], "m_OneTimePrice", "m_OneTimeDealPrice");
         }
     }
 
