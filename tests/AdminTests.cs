@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using BestHTTP.SocketIO;
@@ -6,13 +5,8 @@ using PlayFab;
 using PlayFab.ClientModels;
 using Xunit;
 
-public class AdminTests : OnlineTest, IDisposable
+public class AdminTests : OnlineTest
 {
-    public AdminTests()
-    {
-        AdminGUI.gameInfoLoaded = AdminGUI.economyInfoLoaded = false;
-    }
-
     [Fact]
     public void PicksARoomAndWatchesWhatItsEventsSay()
     {
@@ -70,11 +64,5 @@ public class AdminTests : OnlineTest, IDisposable
         Assert.False(admin.m_RoomPanel.activeSelf);
         Assert.Equal("Online75-Bingo75-online", TextOf(admin.m_RoomNames[3]));
         Assert.Equal("ExitRoom", Find<GameInfoAdmin>().m_GameStateText.text);
-    }
-
-    public new void Dispose()
-    {
-        PlayerController.IAmAnAdmin = false;
-        base.Dispose();
     }
 }

@@ -262,9 +262,7 @@ public class ExtrasTests : GameTest
     [Fact]
     public void AddXPRaisesTheLevelOnlyPastTheNextLevelsXPAndQueuesItsUnlocks()
     {
-        Start("Loading");
-        Run("call Loading.OnPlayOfflineOK");
-        EngineHost.Run(1f);
+        StartOffline();
         PlayerController player = PlayerController.Instance;
 
         player.AddXP(30, true);

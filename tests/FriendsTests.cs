@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BestHTTP.SocketIO;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -9,12 +8,6 @@ using Xunit;
 
 public class FriendsTests : OnlineTest
 {
-    // The game's friend ids are a static list that outlives a test in this process (Unity starts each run afresh).
-    public FriendsTests()
-    {
-        typeof(BackendController).GetField("friends", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<string>());
-    }
-
     // Another player's account in the PlayFab stand-in, with the coins its games posted (before the game logs in).
     static string Account(string name, int periodCoins, int room3Coins)
     {

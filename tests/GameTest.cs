@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,9 +18,12 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("WEB_ROOT", null);
         Environment.SetEnvironmentVariable("RANDOM_SEED", "7");
         EngineHost.Reset();
-        // The backend's statics outlive a scene, as in one run of the game: each test starts as a new run.
+        // The game's statics outlive a scene, as in one run of the game: each test starts as a new run.
         BackendController.PlayFabId = null;
         BackendController.leaderboardPosition = BackendController.friendLeaderboardPosition = BackendController.leaderboardRoomPosition = 0;
+        typeof(BackendController).GetField("friends", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Collections.Generic.List<string>());
+        Loading.gameInfoLoaded = Loading.economyInfoLoaded = AdminGUI.gameInfoLoaded = AdminGUI.economyInfoLoaded = false;
+        PlayerController.IAmAnAdmin = false;
     }
 
     protected static void Start(string scene)
@@ -27,6 +31,21 @@ public abstract class GameTest : IDisposable
         Scenes.Register();
         EngineHost.LoadScene(scene);
         EngineHost.Run(1f);
+    }
+
+    // The offline start, into the main menu with its tutorial panel shown.
+    protected static void StartOffline()
+    {
+        Start("Loading");
+        Run("call Loading.OnPlayOfflineOK");
+        EngineHost.Run(2f);
+    }
+
+    // The game's server clock (offline the machine's clock from the start) set to a given time.
+    protected static void SetServerTime(DateTime time)
+    {
+        typeof(BackendController).GetField("serverTimeOnStart", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, time);
+        typeof(BackendController).GetField("localTimeOnStart", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.UtcNow);
     }
 
     protected static string Run(string command)

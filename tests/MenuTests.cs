@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,9 +8,7 @@ public class MenuTests : GameTest
 {
     static MainMenu StartMenu()
     {
-        Start("Loading");
-        Run("call Loading.OnPlayOfflineOK");
-        EngineHost.Run(2f);
+        StartOffline();
         Run("call MainMenu.onSkipTutorial");
         return Find<MainMenu>();
     }
@@ -266,7 +263,7 @@ public class MenuTests : GameTest
     public void DecorationIsChristmasFrom23To31December(int month, int day, bool christmas)
     {
         StartMenu();
-        typeof(BackendController).GetField("serverTimeOnStart", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new DateTime(2026, month, day, 12, 0, 0));
+        SetServerTime(new DateTime(2026, month, day, 12, 0, 0));
         EngineHost.LoadScene("MainMenu");
         Decoration decoration = Find<Decoration>();
         Assert.Equal(christmas, decoration.xmasImage.activeInHierarchy);

@@ -7,9 +7,7 @@ public class OfflineGameTests : GameTest
 {
     internal static void EnterRoom(int room)
     {
-        Start("Loading");
-        Run("call Loading.OnPlayOfflineOK");
-        EngineHost.Run(1f);
+        StartOffline();
         Run("call MainMenu.onSkipTutorial");
         Run("call MainMenu.onGame " + room);
         EngineHost.Run(2f);
@@ -177,9 +175,7 @@ public class OfflineGameTests : GameTest
     [Fact]
     public void ABingoWithinTheJackpotCalloutsWinsTheJackpot()
     {
-        Start("Loading");
-        Run("call Loading.OnPlayOfflineOK");
-        EngineHost.Run(1f);
+        StartOffline();
         InfoController.Instance.GameInfo.Rooms[0].calloutsjackpot = 75;
         Run("call MainMenu.onSkipTutorial");
         Run("call MainMenu.onGame 0");

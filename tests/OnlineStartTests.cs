@@ -17,7 +17,6 @@ public abstract class OnlineTest : GameTest
         while (!Directory.Exists(Path.Combine(dir, "stubs", "web"))) dir = Path.GetDirectoryName(dir);
         WebRoot = Path.Combine(dir, "stubs", "web");
         Environment.SetEnvironmentVariable("WEB_ROOT", WebRoot);
-        Loading.gameInfoLoaded = Loading.economyInfoLoaded = false;
     }
 
     protected static void StartAsGuest()

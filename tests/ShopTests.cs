@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -10,9 +9,7 @@ public class ShopTests : GameTest
 {
     static Player StartMenu(bool again = false)
     {
-        Start("Loading");
-        Run("call Loading.OnPlayOfflineOK");
-        EngineHost.Run(1f);
+        StartOffline();
         if (again)
         {
             Run("call MainMenu.onSkipTutorial");
@@ -20,13 +17,6 @@ public class ShopTests : GameTest
             return StartMenu();
         }
         return PlayerController.Instance.Player;
-    }
-
-    // The game's server clock (offline the machine's clock from the start) set to a given time.
-    static void SetServerTime(DateTime time)
-    {
-        typeof(BackendController).GetField("serverTimeOnStart", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, time);
-        typeof(BackendController).GetField("localTimeOnStart", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.UtcNow);
     }
 
     static DealUI[] Rows(GameObject panel)

@@ -29,17 +29,13 @@ public class StartTests : GameTest
     [Fact]
     public void StartsAgainWithTheSavedPlayer()
     {
-        Start("Loading");
-        Run("call Loading.OnPlayOfflineOK");
-        EngineHost.Run(1f);
+        StartOffline();
         Player first = PlayerController.Instance.Player;
         first.coins = 432;
         PlayerController.Instance.SetNewPlayerName("Ann");
 
         EngineHost.Reset();
-        Start("Loading");
-        Run("call Loading.OnPlayOfflineOK");
-        EngineHost.Run(1f);
+        StartOffline();
 
         Player again = PlayerController.Instance.Player;
         Assert.NotSame(first, again);

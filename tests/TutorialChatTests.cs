@@ -4,13 +4,6 @@ using Xunit;
 
 public class TutorialChatTests : GameTest
 {
-    static void Menu()
-    {
-        Start("Loading");
-        Run("call Loading.OnPlayOfflineOK");
-        EngineHost.Run(2f);
-    }
-
     static void Daub(string card)
     {
         CardGUI gui = Find<CardGUI>(card + "/CardGUI");
@@ -35,7 +28,7 @@ public class TutorialChatTests : GameTest
     [Fact]
     public void ANewPlayerPlaysTheTutorialGameOnce()
     {
-        Menu();
+        StartOffline();
         Assert.True(Find<MainMenu>().m_Tutorial.panel.activeInHierarchy);
         int tickets = PlayerController.Instance.GetTickets();
 
@@ -57,7 +50,7 @@ public class TutorialChatTests : GameTest
         Assert.False(PlayerController.Instance.Player.tutorial);
         Assert.Empty(EngineHost.Errors);
         EngineHost.Reset();
-        Menu();
+        StartOffline();
         Assert.False(PlayerController.Instance.Player.tutorial);
         Assert.False(Find<MainMenu>().m_Tutorial.panel.activeInHierarchy);
     }
@@ -65,7 +58,7 @@ public class TutorialChatTests : GameTest
     [Fact]
     public void TheTutorialBallsWaitForTheDaubAndTheCallNotForTheBots()
     {
-        Menu();
+        StartOffline();
         Run("call MainMenu.onGameTutorial 0");
         EngineHost.Run(12f);
         Assert.Equal(new[] { 65 }, RoomController.Instance.GetBallsCalled());
@@ -93,7 +86,7 @@ public class TutorialChatTests : GameTest
     [Fact]
     public void TheTutorialIsSkippedFromTheMenuOrFromTheGame()
     {
-        Menu();
+        StartOffline();
         Run("call MainMenu.onSkipTutorial");
         Assert.False(PlayerController.Instance.Player.tutorial);
         Assert.False(Find<MainMenu>().m_Tutorial.panel.activeInHierarchy);
@@ -110,7 +103,7 @@ public class TutorialChatTests : GameTest
     [Fact]
     public void AutoPlayBuysDaubsCallsAndCollectsWithoutTaps()
     {
-        Menu();
+        StartOffline();
         Run("call MainMenu.onSkipTutorial");
         InfoController.Instance.GameInfo.Rooms[0].maxBots = 0;
         Run("call EconomicGUI.OnPlayAuto");
