@@ -35,9 +35,14 @@ public static class Commands
                 case "show":
                     return "scene " + EngineHost.SceneName + "\n" + EngineHost.Describe();
                 case "server":
-                    bool ack = words[1] == "ack";
+                    bool ack = words[1] == "ack" || words[1] == "join";
                     string[] parts = line.Trim().Split(' ', ack ? 4 : 3, StringSplitOptions.RemoveEmptyEntries);
                     string json = parts.Length == (ack ? 4 : 3) ? parts[parts.Length - 1].Trim() : "";
+                    if (words[1] == "join")
+                    {
+                        GameServer.Join(parts[2], json);
+                        return Frame("server sends " + parts[2] + " to the next socket that joins a room");
+                    }
                     if (ack)
                     {
                         GameServer.Ack(parts[2], json);
@@ -104,7 +109,7 @@ public static class Commands
         return "set " + target + " to " + value;
     }
 
-    public static Component Find(string target)
+    public static Component Find(string target, bool keptOnLoad = false)
     {
         string objectName = null;
         int slash = target.IndexOf('/');
@@ -120,7 +125,7 @@ public static class Commands
             index = int.Parse(target.Substring(bracket + 1, target.IndexOf(']') - bracket - 1));
             target = target.Substring(0, bracket);
         }
-        Component[] found = EngineHost.Components()
+        Component[] found = EngineHost.Components(keptOnLoad)
             .Where(c => c.GetType().Name == target && (objectName == null || c.gameObject.name == objectName)).ToArray();
         if (index >= found.Length)
         {

@@ -25,9 +25,9 @@ public static partial class Scenes
         leaderboard.leaderboardRoom = Build.Obj("leaderboardRoom", panel, false);
         GameObject prefab = Build.Prefab("LeaderboardItem");
         prefab.AddComponent<LeaderboardItemGUI>();
-        leaderboard.leaderboardPositionGUI = Build.Add<LeaderboardPositionGUI>("Position", leaderboard.leaderboardTop50.transform);
-        leaderboard.friendLeaderboardPositionGUI = Build.Add<LeaderboardPositionGUI>("Position", leaderboard.leaderboardFriends.transform);
-        leaderboard.roomLeaderboardPositionGUI = Build.Add<LeaderboardPositionGUI>("Position", leaderboard.leaderboardRoom.transform);
+        leaderboard.leaderboardPositionGUI = Position(leaderboard.leaderboardTop50.transform);
+        leaderboard.friendLeaderboardPositionGUI = Position(leaderboard.leaderboardFriends.transform);
+        leaderboard.roomLeaderboardPositionGUI = Position(leaderboard.leaderboardRoom.transform);
         leaderboard.leaderboardContent = Build.Add<LeaderboardContent>("LeaderboardContent", leaderboard.leaderboardTop50.transform);
         leaderboard.friendLeaderboardContent = Build.Add<LeaderboardContent>("LeaderboardContent", leaderboard.leaderboardFriends.transform);
         leaderboard.roomLeaderboardContent = Build.Add<LeaderboardContent>("LeaderboardContent", leaderboard.leaderboardRoom.transform);
@@ -39,6 +39,16 @@ public static partial class Scenes
         leaderboard.roomName = Build.Add<Text>("roomName", leaderboard.leaderboardRoom.transform);
         leaderboard.prevButton = Build.Add<Button>("prevButton", panel);
         leaderboard.nextButton = Build.Add<Button>("nextButton", panel);
+    }
+
+    static LeaderboardPositionGUI Position(Transform parent)
+    {
+        LeaderboardPositionGUI position = Build.Add<LeaderboardPositionGUI>("Position", parent);
+        In(position.transform, position, "positionGameObject", "coinsGameObject", "bonusGameObject");
+        In(position.positionGameObject.transform, position, "positionText");
+        In(position.coinsGameObject.transform, position, "coinsText");
+        In(position.bonusGameObject.transform, position, "ticketsText");
+        return position;
     }
 
     static void Players(PlayersGUI players)

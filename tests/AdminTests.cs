@@ -64,5 +64,10 @@ public class AdminTests : OnlineTest
         Assert.False(admin.m_RoomPanel.activeSelf);
         Assert.Equal("Online75-Bingo75-online", TextOf(admin.m_RoomNames[3]));
         Assert.Equal("ExitRoom", Find<GameInfoAdmin>().m_GameStateText.text);
+
+        Run("call AdminGUI.SelectRoom 4");
+        Assert.Equal("Online90", GameServer.Emitted.Last(e => e.Event == "joinOrCreateRoom").Args[0]);
+        Run("server totalCardsAndJackpot {\"jackpotTotalCards\":900,\"gameTotalCards\":30}");
+        Assert.Equal(("30", "900"), (TextOf(Find<GameInfoAdmin>().m_NumCardsText), TextOf(Find<GameInfoAdmin>().m_JackpotReward)));
     }
 }

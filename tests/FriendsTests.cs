@@ -79,6 +79,9 @@ public class FriendsTests : OnlineTest
         Assert.Equal("Online 75", TextOf(leaderboard.roomName));
         Assert.Equal(new[] { "#1 Cy 30 ", "#2 Ann 1 ", "#3 Bob 0 " }, Rows<LeaderboardItemGUI>(leaderboard.roomLeaderboardContent));
         Assert.Equal("#2", TextOf(leaderboard.roomLeaderboardPositionGUI.positionText));
+        Run("call EconomicGUI.OnNextRoomLeaderboard");
+        Assert.False(leaderboard.roomLeaderboardPositionGUI.positionText.gameObject.activeInHierarchy);
+        Assert.False(leaderboard.roomLeaderboardPositionGUI.coinsText.gameObject.activeInHierarchy);
         Run("call EconomicGUI.SelectTop50Leaderboard");
         Assert.Equal(new[] { "#1 Bob 50 +10", "#2 Ann 1 +6", "#3 Cy 0 +4" }, Rows<LeaderboardItemGUI>(leaderboard.leaderboardContent));
         Assert.Equal(("#2", "1", "+6"), (TextOf(leaderboard.leaderboardPositionGUI.positionText), TextOf(leaderboard.leaderboardPositionGUI.coinsText), TextOf(leaderboard.leaderboardPositionGUI.ticketsText)));

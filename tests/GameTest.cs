@@ -57,7 +57,7 @@ public abstract class GameTest : IDisposable
 
     protected static T Find<T>(string target = null) where T : Component
     {
-        return (T)Commands.Find(target ?? typeof(T).Name);
+        return (T)Commands.Find(target ?? typeof(T).Name, true);
     }
 
     protected static string TextOf(Text text)

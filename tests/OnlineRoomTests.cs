@@ -16,9 +16,9 @@ public class OnlineRoomTests : OnlineTest
     {
         StartOnline();
         Run("call MainMenu.onSkipTutorial");
+        Run("server join roomData {\"roomName\":\"Online75\",\"playersInfo\":[" + Bob.Replace("p2", Me).Replace("Bob", "Ann") + "," + Bob + "],\"gameState\":\"" + state + "\",\"jackpotTotalCards\":500,\"gameTotalCards\":0,\"gameWinners\":{}}");
         Run("call MainMenu.onGame 3");
         EngineHost.Run(2f);
-        Run("server roomData {\"roomName\":\"Online75\",\"playersInfo\":[" + Bob.Replace("p2", Me).Replace("Bob", "Ann") + "," + Bob + "],\"gameState\":\"" + state + "\",\"jackpotTotalCards\":500,\"gameTotalCards\":0,\"gameWinners\":{}}");
     }
 
     static object[] Emitted(string eventName)
@@ -70,6 +70,8 @@ public class OnlineRoomTests : OnlineTest
         Assert.Equal(new object[] { "Online75", false, 0 }, Emitted("joinOrCreateRoom"));
         Assert.Equal(Me, ((System.Collections.Generic.Dictionary<string, object>)Emitted("playerProperties")[0])["playerId"]);
         Assert.Equal("2", TextOf(Find<GameInfoGUI>("GameInfoGUI/GameInfoGUI").m_NumPlayersText));
+        Run("call SocialChatGUI.OnOpenPlayers");
+        Assert.Equal(new[] { "Ann", "Bob" }, Find<PlayersGUI>().m_PlayersContent.GetComponentsInChildren<PlayerItemGUI>().Select(item => TextOf(item.nameText)));
         GameGUI game = Find<GameGUI>();
         Assert.True(game.m_BuyCardsGUI.panel.activeInHierarchy);
 

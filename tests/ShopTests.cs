@@ -161,13 +161,17 @@ public class ShopTests : GameTest
         Assert.True(menu.m_FreeTicketsButton.activeInHierarchy);
 
         Run("call MainMenu.OnFreeTicketsButton");
+        EngineHost.Quit();
+        EngineHost.Reset();
+        player = StartMenu();
+        Assert.False(Find<MainMenu>().m_FreeTicketsButton.activeInHierarchy);
+        Assert.Equal(22, player.tickets);
         Run("call EconomicGUI.OpenPanelTickets");
         EconomicGUI.CurrenciesGUI currencies = Find<EconomicGUI>().m_CurrenciesGUI;
         Assert.Equal("1", TextOf(currencies.panelTicketsFreeDealReward));
         Run("call EconomicGUI.OnFreeTicketsButton");
         EngineHost.Run(1f);
 
-        Assert.False(menu.m_FreeTicketsButton.activeInHierarchy);
         Assert.Equal("23", TextOf(currencies.ticketsText));
         Assert.Equal(2, player.rewardedVideos);
     }

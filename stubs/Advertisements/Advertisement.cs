@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads: initializes and loads at once, and plays a blank ad to completion.
+// Stand-in for Unity Ads: initializes and loads at once, and plays a blank ad that starts and completes on the next frame.
 namespace UnityEngine.Advertisements
 {
     public enum UnityAdsInitializationError
@@ -63,8 +63,11 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, IUnityAdsShowListener showListener)
         {
             Debug.Log("Unity Ads: showing a blank ad for " + placementId);
-            showListener?.OnUnityAdsShowStart(placementId);
-            showListener?.OnUnityAdsShowComplete(placementId, UnityAdsShowCompletionState.COMPLETED);
+            EngineHost.NextFrame(() =>
+            {
+                showListener?.OnUnityAdsShowStart(placementId);
+                showListener?.OnUnityAdsShowComplete(placementId, UnityAdsShowCompletionState.COMPLETED);
+            });
         }
     }
 }

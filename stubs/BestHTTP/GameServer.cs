@@ -1,5 +1,6 @@
 // Stand-in for the game's Socket.IO server: in this process, it keeps what clients emit, acks without error unless the
-// host gave the next ack of that event a text, and sends what the host asks.
+// host gave the next ack of that event a text, sends what the host asks, and sends the room's data the host gave to the
+// next client it lets join, just before the ack.
 using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine;
@@ -11,6 +12,7 @@ namespace BestHTTP.SocketIO
         static readonly List<Socket> s_Sockets = new List<Socket>();
         static readonly List<(string Event, object[] Args)> s_Emitted = new List<(string Event, object[] Args)>();
         static readonly Dictionary<string, object> s_Acks = new Dictionary<string, object>();
+        static (string Event, object[] Args)? s_JoinData;
         static int s_LastId;
 
         static GameServer()
@@ -25,18 +27,18 @@ namespace BestHTTP.SocketIO
 
         public static int Send(string eventName, string json)
         {
-            object[] args = new object[0];
-            if (!string.IsNullOrWhiteSpace(json))
-            {
-                object value = Parse(json);
-                args = new object[] { eventName == "error" ? ToError(value, json) : value };
-            }
+            object[] args = Args(eventName, json);
             Socket[] sockets = s_Sockets.ToArray();
             foreach (Socket socket in sockets)
             {
                 socket.Fire(eventName, args);
             }
             return sockets.Length;
+        }
+
+        public static void Join(string eventName, string json)
+        {
+            s_JoinData = (eventName, Args(eventName, json));
         }
 
         public static void Ack(string eventName, string json)
@@ -53,6 +55,7 @@ namespace BestHTTP.SocketIO
             s_Sockets.Clear();
             s_Emitted.Clear();
             s_Acks.Clear();
+            s_JoinData = null;
             s_LastId = 0;
         }
 
@@ -68,13 +71,29 @@ namespace BestHTTP.SocketIO
             s_Sockets.Remove(socket);
         }
 
-        internal static object[] Receive(string eventName, object[] args)
+        internal static object[] Receive(Socket socket, string eventName, object[] args)
         {
             s_Emitted.Add((eventName, (object[])args.Clone()));
             object ack;
             s_Acks.Remove(eventName, out ack);
             Debug.Log("[GameServer] " + eventName + " " + string.Join(" ", args) + (ack == null ? "" : " acked with " + ack));
+            if (eventName == "joinOrCreateRoom" && ack == null && s_JoinData != null)
+            {
+                (string Event, object[] Args) data = s_JoinData.Value;
+                s_JoinData = null;
+                socket.Fire(data.Event, data.Args);
+            }
             return new object[] { ack };
+        }
+
+        static object[] Args(string eventName, string json)
+        {
+            if (string.IsNullOrWhiteSpace(json))
+            {
+                return new object[0];
+            }
+            object value = Parse(json);
+            return new object[] { eventName == "error" ? ToError(value, json) : value };
         }
 
         static object Parse(string json)

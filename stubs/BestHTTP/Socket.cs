@@ -93,7 +93,7 @@ namespace BestHTTP.SocketIO
             {
                 return;
             }
-            object[] ack = GameServer.Receive(eventName, args ?? new object[0]);
+            object[] ack = GameServer.Receive(this, eventName, args ?? new object[0]);
             if (callback != null)
             {
                 try

@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
         static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
+        static readonly List<Action> s_NextFrame = new List<Action>();
         internal static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
         static string s_PendingScene;
         static AsyncOperation s_PendingOperation;
@@ -64,6 +65,7 @@ namespace UnityEngine
             s_Destroys.Clear();
             s_PendingKeys.Clear();
             s_Keys.Clear();
+            s_NextFrame.Clear();
             s_PendingScene = null;
             s_PendingOperation = null;
             m_Loading = false;
@@ -113,6 +115,8 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) { s_PendingKeys.Add(key); }
 
+        internal static void NextFrame(Action action) { s_NextFrame.Add(action); }
+
         public static void Run(float seconds)
         {
             int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
@@ -125,6 +129,13 @@ namespace UnityEngine
             s_Keys.Clear();
             s_Keys.UnionWith(s_PendingKeys);
             s_PendingKeys.Clear();
+            List<Action> deferred = new List<Action>(s_NextFrame);
+            s_NextFrame.Clear();
+            foreach (Action action in deferred)
+            {
+                try { action(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
 
             List<MonoBehaviour> behaviours = LiveBehaviours();
             foreach (MonoBehaviour mb in behaviours)
@@ -210,7 +221,10 @@ namespace UnityEngine
             s_Objects.Add(go);
         }
 
-        public static IEnumerable<Component> Components() { return LiveObjects().SelectMany(g => g.m_Components).ToList(); }
+        public static IEnumerable<Component> Components(bool keptOnLoad)
+        {
+            return LiveObjects().Where(g => keptOnLoad || !g.transform.root.gameObject.m_DontDestroyOnLoad).SelectMany(g => g.m_Components).ToList();
+        }
 
         internal static IEnumerable<GameObject> LiveObjects()
         {

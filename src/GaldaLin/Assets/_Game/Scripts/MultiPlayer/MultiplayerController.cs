@@ -133,7 +133,7 @@ public class MultiplayerController : Singleton<MultiplayerController> {
             }
             else
             {
-                if (Application.loadedLevelName.Equals("Game"))
+                if (Application.loadedLevelName.Equals("Game") || Application.loadedLevelName.Equals("Admin"))
                 {
                     JoinRoom();
                 }
