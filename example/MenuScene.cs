@@ -31,7 +31,8 @@ public static partial class Scenes
         foreach (Toggle roomType in rooms.roomTypes)
         {
             roomType.group = roomTypes.GetComponent<ToggleGroup>();
-            Build.OnChange(roomType.onValueChanged, () => menu.OnPrivateRoomTypeChange(0));
+            int type = System.Array.IndexOf(rooms.roomTypes, roomType);
+            Build.OnChange(roomType.onValueChanged, () => menu.OnPrivateRoomTypeChange(type));
         }
         Build.OnChange(rooms.dialogPasswordInputField.onValueChanged, menu.OnPrivateRoomPasswordChange);
         In(panel, rooms, "createOrJoinButton", "shareNote", "shareButton", "shareSendDialog", "allwaysFree");

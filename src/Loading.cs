@@ -97,6 +97,7 @@ public class Loading : MonoBehaviour
             wait2loadXML = true;
             PlayerController.online = true;
         }
+        www.Dispose();
     }
 
     private void LoadInfo()

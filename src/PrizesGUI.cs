@@ -141,7 +141,10 @@ public class PrizesGUI : MonoBehaviour {
             }
             gameObj.transform.localPosition = new Vector3(0, y_new, 0);
 
-            prizesItems.Remove(currencyType);
+            if (prizesItems.ContainsKey(currencyType) && prizesItems[currencyType] == gameObj)
+            {
+                prizesItems.Remove(currencyType);
+            }
 
             Destroy(gameObj);
         }

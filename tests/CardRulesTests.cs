@@ -81,6 +81,16 @@ public class CardRulesTests
     }
 
     [Fact]
+    public void ASixCardStripOf90BallCardsHoldsEveryNumberOnce()
+    {
+        for (int run = 0; run < 20; run++)
+        {
+            Card90[] strip = Card90Factory.GenerateCardsNOrepitedNumbers(6);
+            Assert.Equal(Numbers(90), strip.SelectMany(card => card.numbers).Where(number => number > 0).OrderBy(number => number));
+        }
+    }
+
+    [Fact]
     public void CardFast60RowsColumnsCornersAndDiagonals()
     {
         var card = new CardFast60(Numbers(16));

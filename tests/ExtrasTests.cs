@@ -50,7 +50,7 @@ public class ExtrasTests : GameTest
         Run("call BoostersGUI.OnBooster");
         EngineHost.Run(1f);
 
-        Assert.Equal("Extra XP", TextOf(boosters.boosterText));
+        Assert.Equal("Extra coins", TextOf(boosters.boosterText));
         Assert.Equal(0f, boosters.boosterSlider.value);
         Assert.Equal(3, PlayerController.Instance.GetEnergy());
         Assert.Equal(3, Saved().energy);
@@ -58,7 +58,7 @@ public class ExtrasTests : GameTest
         for (int card = 0; card < 2; card++)
         {
             CardGUI gui = Find<CardGUI>("Room75Card" + card + "/CardGUI");
-            Assert.Contains(gui.boostTexts, text => text.gameObject.activeInHierarchy && text.text.StartsWith("XP +"));
+            Assert.Contains(gui.boostTexts, text => text.gameObject.activeInHierarchy && text.text.StartsWith("Coins +"));
         }
 
         PlayerController.Instance.Player.energy = 0;

@@ -35,7 +35,7 @@ public class MenuTests : GameTest
         StartMenu();
         ScrollRoom[] tiles = Find<ScrollRooms>().rooms;
         Assert.Equal(new[] { "Bingo 75", "Bingo 90", "Fast 60", "Bingo 75", "Bingo 90", "Fast 60" }, Array.ConvertAll(tiles, t => TextOf(t.bingoTypeText)));
-        Assert.Equal("Offline", TextOf(tiles[3].onlineText));
+        Assert.Equal("Online", TextOf(tiles[3].onlineText));
         Assert.Equal(new[] { true, false, false, false, false, false }, Array.ConvertAll(tiles, t => t.unlocked.gameObject.activeSelf));
 
         Run("call ScrollRoom[4].OnLockedRoom");
@@ -50,6 +50,8 @@ public class MenuTests : GameTest
         tiles = Find<ScrollRooms>().rooms;
         Assert.Equal(new[] { true, true, true, true, false, false }, Array.ConvertAll(tiles, t => t.unlocked.gameObject.activeSelf));
         Assert.Equal(new[] { false, false, false, false, true, true }, Array.ConvertAll(tiles, t => t.locked.gameObject.activeSelf));
+        Assert.True(tiles[3].onlyOnline.activeSelf);
+        Assert.False(tiles[3].unlocked.interactable);
 
         Run("call ScrollRoom[2].OnRoom");
         EngineHost.Run(1f);

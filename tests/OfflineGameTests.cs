@@ -121,6 +121,51 @@ public class OfflineGameTests : GameTest
     }
 
     [Fact]
+    public void ASecondLineCallInTheLineStatePaysTheLineOnce()
+    {
+        EnterRoom(0);
+        Run("call GameGUI.SelectCards 1");
+        string card = null;
+        for (int i = 0; i < 600 && card == null; i++)
+        {
+            EngineHost.Run(0.5f);
+            DaubAndCall("Room75Card0");
+            DaubAndCall("Room75Card1");
+            if (RoomController.Instance.GetGameResult().line) card = RoomController.Instance.GetCard(0).isLine ? "Room75Card0" : "Room75Card1";
+        }
+        Run("call " + card + "/CardGUI.OnCallClick");
+        Assert.Equal(new[] { PlayerController.Instance.GetPlayerId(), PlayerController.Instance.GetPlayerId() }, RoomController.Instance.GetGameWinners().line);
+        int coins = RoomController.Instance.GetGameResult().coins;
+        int reward = RoomController.Instance.GetCoinsRewards()[GameCallType.Line];
+
+        EngineHost.Run(6f);
+
+        Assert.Equal(GameState.ToDoubleLine, RoomController.Instance.GetGameState());
+        Assert.Equal(coins + reward / 2 * 2, RoomController.Instance.GetGameResult().coins);
+    }
+
+    [Fact]
+    public void ALineCalledAfterTheBallsRanOutIsRefused()
+    {
+        StartOffline();
+        InfoController.Instance.GameInfo.Rooms[0].maxBots = 0;
+        Run("call MainMenu.onSkipTutorial");
+        Run("call MainMenu.onGame 0");
+        EngineHost.Run(2f);
+        Run("call GameGUI.SelectCards 0");
+        for (int i = 0; i < 600 && !Find<GameGUI>().m_GameEndGUI.panel.activeInHierarchy; i++)
+        {
+            EngineHost.Run(1f);
+        }
+        Assert.True(RoomController.Instance.GetCard(0).CheckFor(GameCallType.Line, RoomController.Instance.GetBallsCalled()));
+
+        Run("call Room75Card0/CardGUI.OnCallClick");
+
+        Assert.Equal(GameState.EndGame, RoomController.Instance.GetGameState());
+        Assert.Empty(RoomController.Instance.GetGameWinners().line);
+    }
+
+    [Fact]
     public void ALockedRowOpensTheLockedPopupAndMissingTicketsTheTicketsPanel()
     {
         EnterRoom(0);

@@ -134,6 +134,9 @@ public class OnlineStartTests : OnlineTest
         Assert.False(profile.dialogSignupButton.interactable);
         Assert.False(PlayerController.Instance.HasPlayerName());
 
+        Run("set ProfileGUI.dialogPlayerNameInputField Bitch ");
+        Run("call ProfileGUI.OnPlayerNameChange");
+        Assert.Equal("*****", PlayerController.Instance.GetPlayerName());
         Run("set ProfileGUI.dialogPlayerNameInputField Ann ");
         Run("call ProfileGUI.OnPlayerNameChange");
         Assert.True(profile.dialogSignupButton.interactable);
@@ -167,6 +170,21 @@ public class OnlineStartTests : OnlineTest
         Run("call EconomicGUI.OnFacebookLogin");
         EngineHost.Run(1f);
         AssertSignedOutAtTheLoginPopup();
+    }
+
+    [Fact]
+    public void LogsInAgainWhenTheSavedDataHasNoRoomLeaderboards()
+    {
+        StartOnline();
+        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new System.Collections.Generic.Dictionary<string, string> { { "RL", null } } }, result => { }, error => { });
+
+        StartAsGuest();
+        Run("call PrivacyGUI.OnAccept");
+        EngineHost.Run(1f);
+
+        Assert.Equal("MainMenu", EngineHost.SceneName);
+        Assert.Equal("Ann", TextOf(Find<ProfileGUI>().playerNameText));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]

@@ -223,9 +223,12 @@ public class ShopTests : GameTest
         Run("call ObjectiveGUI[2].OnDoIt");
         Run("call ObjectiveGUI[3].OnDoIt");
         Run("call ObjectiveGUI[4].OnDoIt");
-        EngineHost.Run(5f);
+        Run("call ObjectiveGUI[11].OnDoIt");
+        EngineHost.Run(6f);
 
-        Assert.Equal(new[] { 520, 21 }, new[] { player.coins, player.tickets });
+        Assert.Equal(new[] { 520, 23 }, new[] { player.coins, player.tickets });
+        Assert.Equal("1/1", TextOf(rows[11].progressText));
+        Assert.True(rows[11].collectButton.gameObject.activeInHierarchy && rows[11].collectButton.interactable);
         Assert.True(rows[0].doneImage.activeInHierarchy);
         Assert.Equal(ActionState.Collected, player.rewardedActions["playgames"]);
         Assert.Equal(ActionState.Done, player.rewardedActions["likefacebookpage"]);

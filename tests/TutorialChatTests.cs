@@ -114,6 +114,7 @@ public class TutorialChatTests : GameTest
         {
             EngineHost.Run(5f);
         }
+        EngineHost.Run(1f);
 
         Assert.Equal(new[] { 1, 1, 1 }, new[] { player.totalLines, player.totalDoubleLines, player.totalBingos });
         Assert.Equal(player.coins.ToString(), TextOf(Find<EconomicGUI>().m_CurrenciesGUI.coinsText));

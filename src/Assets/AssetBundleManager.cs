@@ -31,16 +31,21 @@ public static class AssetBundleManager
         {
             yield break;
         }
-        www = new WWW(url);
-        yield return www;
-        if (string.IsNullOrEmpty(www.error) && www.assetBundle != null)
+        WWW request = new WWW(url);
+        www = request;
+        yield return request;
+        if (string.IsNullOrEmpty(request.error) && request.assetBundle != null)
         {
-            bundles[Key(url, version)] = www.assetBundle;
+            bundles[Key(url, version)] = request.assetBundle;
         }
         else
         {
-            Debug.Log("[AssetBundleManager] Download error " + url + " " + www.error);
+            Debug.Log("[AssetBundleManager] Download error " + url + " " + request.error);
         }
-        www = null;
+        if (www == request)
+        {
+            www = null;
+        }
+        request.Dispose();
     }
 }

@@ -126,7 +126,7 @@ public class SoundController : MonoBehaviour {
             {
                 AudioSource lAudioSource2 = lAudioListener.gameObject.AddComponent<AudioSource>();
                 lAudioSource2.rolloffMode = AudioRolloffMode.Linear;
-                lAudioSource2.loop = true;
+                lAudioSource2.loop = loop;
                 lAudioSource2.clip = pAudioClip;
 				lAudioSource2.ignoreListenerVolume = true;
 				lAudioSource2.playOnAwake = false;
@@ -156,7 +156,8 @@ public class SoundController : MonoBehaviour {
                 {
 					if (!lAudioSource[i].isPlaying)
 					{
-						lAudioSource[i].volume = m_SoundVolume;
+						lAudioSource[i].ignoreListenerVolume = false;
+						lAudioSource[i].volume = 1f;
 						lAudioSource[i].PlayOneShot(pAudioClip);
 						lFound = true;
 						break;
@@ -168,7 +169,7 @@ public class SoundController : MonoBehaviour {
                 AudioSource lAudioSource2 = lAudioListener.gameObject.AddComponent<AudioSource>();
                 lAudioSource2.rolloffMode = AudioRolloffMode.Linear;
 				lAudioSource2.playOnAwake = false;
-				lAudioSource2.volume = m_SoundVolume;
+				lAudioSource2.volume = 1f;
 				lAudioSource2.PlayOneShot(pAudioClip);
             }
         }
@@ -183,7 +184,8 @@ public class SoundController : MonoBehaviour {
 				AudioSource[] lAudioSource = lAudioListener.gameObject.GetComponents<AudioSource>();
 				if (lAudioSource.Length > 0) {
 					for (int i = 0; i < lAudioSource.Length; i++) {
-						lAudioSource [i].volume = m_MusicVolume * CORRECTOR_MUSIC_VOLUME;
+						if (lAudioSource [i].ignoreListenerVolume)
+							lAudioSource [i].volume = m_MusicVolume * CORRECTOR_MUSIC_VOLUME;
 					}
 				}
 			}

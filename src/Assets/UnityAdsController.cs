@@ -75,6 +75,9 @@ public class UnityAdsController : Singleton<UnityAdsController>, IUnityAdsInitia
 			Singleton<PlayerController>.Instance.PayRewardedVideo(true);
             Advertisement.Load(_ticketsPopupAdUnitId, this);
 		}
+		if (!showCompletionState.Equals (UnityAdsShowCompletionState.COMPLETED)) {
+			Advertisement.Load(adUnitId, this);
+		}
 	}
 
 	public void OnUnityAdsFailedToLoad(string adUnitId, UnityAdsLoadError error, string message)
@@ -85,6 +88,7 @@ public class UnityAdsController : Singleton<UnityAdsController>, IUnityAdsInitia
 	public void OnUnityAdsShowFailure(string adUnitId, UnityAdsShowError error, string message)
 	{
 		Debug.Log($"[Unity Ads] Error showing Ad Unit {adUnitId}: {error.ToString()} - {message}");
+		Advertisement.Load(adUnitId, this);
 	}
 
 	public void OnUnityAdsShowStart (string adUnitId){

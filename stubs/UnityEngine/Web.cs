@@ -30,7 +30,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly byte[] m_Bytes;
 
@@ -47,5 +47,7 @@ namespace UnityEngine
         public AssetBundle assetBundle { get { return null; } }
 
         public override bool keepWaiting { get { return false; } }
+
+        public void Dispose() { }
     }
 }

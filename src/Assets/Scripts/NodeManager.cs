@@ -277,7 +277,7 @@ public class NodeManager :MonoBehaviour, IMultiplayerManager
     public bool IsMasterClient() { return false; }
     public int GetMasterClientId() { return -1; }
     public int GetPing() { return 0; }
-    public bool IsInRoom() { return string.IsNullOrEmpty(RoomName); }
+    public bool IsInRoom() { return !string.IsNullOrEmpty(RoomName); }
     public void OnNewGameNum(double newgameNum)
     {
         Singleton<MultiplayerController>.Instance.OnNewGameNum((int)newgameNum);

@@ -111,6 +111,10 @@ public class ObjectiveGUI : MonoBehaviour
                 Invoke("FeedShareGameCallback",5);
                 UtilsBingo.OpenURL("https://www.facebook.com/samplegamespage/");
                 break;
+            case ActionType.VideoAd:
+                AdsController.ShowRewardedVideo();
+                Invoke("FriendsAppRequestCallback", 5);
+                break;
         }
     }
 

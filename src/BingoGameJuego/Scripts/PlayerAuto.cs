@@ -70,8 +70,11 @@ public class PlayerAuto : MonoBehaviour, IRoomReceiver
         yield return new WaitForSeconds(Random.Range(minT2Action, maxT2Action));
 
         Card[] myCards = Singleton<RoomController>.Instance.GetCards();
+		int first = this.ballscalled;
+		int last = numbers.Count;
+		this.ballscalled = last;
 
-		for (int j = this.ballscalled; j < numbers.Count; j++)
+		for (int j = first; j < last; j++)
 		{
 			int number = numbers[j];
 
@@ -109,6 +112,5 @@ public class PlayerAuto : MonoBehaviour, IRoomReceiver
 				}
 			}
 		}
-		this.ballscalled = numbers.Count;
 	}
 }

@@ -77,7 +77,7 @@ public class PlayerBot : MonoBehaviour, IRoomReceiver
 
     private void BuyCards()
     {
-		this.room.BuyCards(this.botId, Random.Range(this.botProperties.maxcards, this.botProperties.mincards), true);
+		this.room.BuyCards(this.botId, Random.Range(this.botProperties.mincards, this.botProperties.maxcards + 1), true);
 	}
 
 	private IEnumerator OnBallCallOutWait(IList<int> numbers)
@@ -85,8 +85,11 @@ public class PlayerBot : MonoBehaviour, IRoomReceiver
 		yield return new WaitForSeconds(Random.Range(this.botProperties.minT2Action, this.botProperties.maxT2Action));
 
         Card[] myCards = this.room.GetCards(this.botId);
+		int first = this.ballscalled;
+		int last = numbers.Count;
+		this.ballscalled = last;
 
-		for (int j = this.ballscalled; j < numbers.Count; j++)
+		for (int j = first; j < last; j++)
 		{
 			int number = numbers[j];
 
@@ -114,6 +117,5 @@ public class PlayerBot : MonoBehaviour, IRoomReceiver
 				}
 			}
 		}
-		this.ballscalled = numbers.Count;
 	}
 }

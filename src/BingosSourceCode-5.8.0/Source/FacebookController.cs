@@ -199,7 +199,7 @@ public class FacebookController {
             {
                 FB.AppRequest(title, null, null, null, null, "", "", (IAppRequestResult result) => {
 					Debug.Log (result.RawResult);
-					if (!result.Cancelled) {
+					if (!result.Cancelled && result.ResultDictionary != null) {
 						foreach(string key in result.ResultDictionary.Keys) {
 							Debug.Log ("OnFriends result: " + key + " " + result.ResultDictionary [key]);
 						}
@@ -281,7 +281,7 @@ public class FacebookController {
                                     mediaSource: string.Empty,
                                     callback: (IShareResult result) =>
                                     {
-                                        if (!result.Cancelled)
+                                        if (!result.Cancelled && string.IsNullOrEmpty(result.Error))
                                         {
                                             BingoAnalytics.TrackEventFeedShare();
                                             if (callback != null)

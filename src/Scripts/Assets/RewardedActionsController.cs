@@ -136,6 +136,14 @@ public class RewardedActionsController : Singleton<RewardedActionsController>
 				SetActionDone(_Action.code);
 			}
 			break;
+
+			case ActionType.VideoAd:
+			progressDictionary[_Action.code]=Singleton<PlayerController>.Instance.Player.rewardedVideos.ToString()+"/"+_Action.number.ToString();
+			if (Singleton<PlayerController>.Instance.Player.rewardedVideos>=_Action.number)
+			{
+				SetActionDone(_Action.code);
+			}
+			break;
 		}
 	}
 

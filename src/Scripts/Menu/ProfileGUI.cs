@@ -363,7 +363,7 @@ public class ProfileGUI : MonoBehaviour
     public void OnPlayerNameChange()
     {
         string newPlayerName = UtilsBingo.ModerateString(dialogPlayerNameInputField.text);
-        newPlayerName = dialogPlayerNameInputField.text.Trim();
+        newPlayerName = newPlayerName.Trim();
         dialogPlayerNameInputField.text = newPlayerName;
 
         if (newPlayerName.Length > 0)

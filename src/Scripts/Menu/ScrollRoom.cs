@@ -145,7 +145,7 @@ public class ScrollRoom : MonoBehaviour
         jackpotText.gameObject.SetActive(false);
         gameStateText.gameObject.SetActive(false);
 
-        bool online = Singleton<InfoController>.Instance.GameInfo.Rooms[room].online && PlayerController.online;
+        bool online = Singleton<InfoController>.Instance.GameInfo.Rooms[room].online;
         roomUnlocked = Singleton<PlayerController>.Instance.Player.level >= Singleton<InfoController>.Instance.GameInfo.Rooms[room].level ? true : false;
 
         unlocked.gameObject.SetActive(roomUnlocked);

@@ -465,7 +465,7 @@ public class RoomController : Singleton<RoomController>
 
         float val = UnityEngine.Random.Range(0, totalprob);
         int j = 0;
-        for (; j < InfoController.Instance.GameInfo.Boosters.Length && val > 0; j++)
+        for (; j < InfoController.Instance.GameInfo.Boosters.Length && val >= 0; j++)
         {
             if (!firedBoosters.Contains(j))
             {

@@ -3,7 +3,7 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         readonly string m_Url;
         bool m_Sent;
@@ -35,6 +35,8 @@ namespace UnityEngine.Networking
         }
 
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
+
+        public void Dispose() { }
 
         internal static UnityWebRequest Create(string uri, DownloadHandler handler) { return new UnityWebRequest(uri, handler); }
     }

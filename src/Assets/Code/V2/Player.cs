@@ -131,7 +131,7 @@ public class Player
 
 
         string leaderboardsString = "";
-        foreach (int leaderboard in this.roomLeaderboards)
+        foreach (int leaderboard in this.roomLeaderboards ?? new int[0])
         {
             leaderboardsString += leaderboard.ToString() + "|";
         }

@@ -31,11 +31,11 @@ public class AdminGUI : MonoBehaviour
         string[] args = System.Environment.GetCommandLineArgs();
         for (int i = 0; i < args.Length; i++)
         {
-            if (args[i] == "-bingoGroup")
+            if (args[i] == "-bingoGroup" && i + 1 < args.Length)
             {
                 int.TryParse(args[i + 1], out bingoGroup);
             }
-            if (args[i] == "-bingoRoom")
+            if (args[i] == "-bingoRoom" && i + 1 < args.Length)
             {
                 int.TryParse(args[i + 1], out bingoRoom);
             }

@@ -54,6 +54,10 @@ public class BackendController
         loginBE_Step1 = false;
         loginBE_Step2 = false;
         loginBE_Step3 = false;
+        if (serverTimeInit)
+        {
+            serverTimeOnStart = GetServerTime();
+        }
         localTimeOnStart = DateTime.Now.ToUniversalTime();
         if (!serverTimeInit)
         {
@@ -472,7 +476,6 @@ public class BackendController
 
                 if (forceSave || playerData2Send.Count >= 9 || playerData2Send.ContainsKey("tickets"))
                 {
-                    lastSendPlayer = auxDictionary;
                     if (playerData2Send.Count > 10)
                     {
                         playerData2Send.Remove("platformVersion");
@@ -483,6 +486,7 @@ public class BackendController
                     };
                     PlayFabClientAPI.UpdateUserData(request, (result) =>
                     {
+                        lastSendPlayer = auxDictionary;
                         UnityEngine.Debug.Log("Successfully partial updated user data " + playerData2Send.Count);
                     }, (error) =>
                     {
@@ -1184,7 +1188,6 @@ public class BackendController
             return;
         }
 
-        lastSendAvatar = PlayerController.Instance.Player.avatar;
         
                                                        
         string avatarUrl = "https://avatars.example/img/avatars/avatar";
@@ -1210,6 +1213,7 @@ public class BackendController
             ImageUrl = avatarUrl
         }, (result) =>
         {
+            lastSendAvatar = avatar;
             UnityEngine.Debug.Log("[PLAYFAB UpdateAvatarUrl] " + result);
         }, (_error) =>
         {

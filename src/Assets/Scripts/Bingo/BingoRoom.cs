@@ -248,6 +248,7 @@ public abstract class BingoRoom<T> : Singleton<T>, IBingoRoom where T : MonoBeha
                 _GameState = GameState.Line;
                 roomBroadcaster.BroadcastGameState(_GameState, playerId);
                 CancelInvoke("BallsCallOutLoop");
+                CancelInvoke("ToDoubleLine");
                 Invoke("ToDoubleLine", 5);
                 TutorialContinue = true;
                 return true;
@@ -273,6 +274,7 @@ public abstract class BingoRoom<T> : Singleton<T>, IBingoRoom where T : MonoBeha
                 _GameState = GameState.DoubleLine;
                 roomBroadcaster.BroadcastGameState(_GameState, playerId);
                 CancelInvoke("BallsCallOutLoop");
+                CancelInvoke("ToBingo");
                 Invoke("ToBingo", 5);
                 TutorialContinue = true;
                 return true;
@@ -318,6 +320,7 @@ public abstract class BingoRoom<T> : Singleton<T>, IBingoRoom where T : MonoBeha
             _GameState = GameState.Bingo;
             roomBroadcaster.BroadcastGameState(_GameState, playerId);
             CancelInvoke("BallsCallOutLoop");
+            CancelInvoke("EndGame");
             Invoke("EndGame", 5);
             return true;
         }
@@ -528,7 +531,8 @@ public abstract class BingoRoom<T> : Singleton<T>, IBingoRoom where T : MonoBeha
         CancelInvoke("BallsCallOutLoop");
         CancelInvoke("EndGame");
 
-        roomBroadcaster.BroadcastGameState(GameState.EndGame);
+        _GameState = GameState.EndGame;
+        roomBroadcaster.BroadcastGameState(_GameState);
         if (!Singleton<PlayerController>.Instance.Player.tutorial)
         {
             Invoke("StartNewGame", 5f);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 public class Card90Factory
 {
     public static Card90[] GenerateCardsNOrepitedNumbers(int ncards)
@@ -37,17 +38,17 @@ public class Card90Factory
         //Disable rows
         int[] rows = new int[3 * ncards];
 
-        if (ncards == 4)
+        if (ncards >= 4)
         {
             IList<int> countRow = new List<int>() { 3, 2, 2, 2, 2, 2, 2, 2, 1 };
 
             for (int i = 0; i < 9; i++)
             {
-                for (int j = 0; j < countRow[i]; j++)
+                for (int j = 0; j < countRow[i] + 3 * (ncards - 4); j++)
                 {
 
                     var rand = Random.Range(0, 3 * ncards);
-                    while (rows[rand] == 4 || disabled[rand * 9 + i] == 0)
+                    while (rows[rand] == 4 || disabled[rand * 9 + i] == 0 || rows[rand] > rows.Sum() / rows.Length)
                     {
                         rand = Random.Range(0, 3 * ncards);
                     }

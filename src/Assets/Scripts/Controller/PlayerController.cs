@@ -1010,9 +1010,10 @@ public class PlayerController : Singleton<PlayerController>
             try
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                FileStream file = File.Create(destination);
-                bf.Serialize(file, _Player);
-                file.Close();
+                using (FileStream file = File.Create(destination))
+                {
+                    bf.Serialize(file, _Player);
+                }
             }
             catch (Exception e)
             {
@@ -1039,7 +1040,7 @@ public class PlayerController : Singleton<PlayerController>
                     {
                         player = (Player)bf.Deserialize(file);
                     }
-                    catch (SerializationException e)
+                    catch (Exception e)
                     {
                         Debug.LogError(e.Message);
                         player = null;

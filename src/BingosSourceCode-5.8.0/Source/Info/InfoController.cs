@@ -80,6 +80,7 @@ public class InfoController : Singleton<InfoController> {
         }
         Loading.gameInfoLoaded = true;
         AdminGUI.gameInfoLoaded = true;
+        www.Dispose();
     }
 
     private IEnumerator LoadEconomyInfo() {
@@ -96,6 +97,7 @@ public class InfoController : Singleton<InfoController> {
         }
         Loading.economyInfoLoaded = true;
         AdminGUI.economyInfoLoaded = true;
+        www.Dispose();
     }
 
     private string readFromResouces(string file_path) {
@@ -202,6 +204,7 @@ public class InfoController : Singleton<InfoController> {
                 }
             }
         }       
+        www.Dispose();
     }
 
     public void RegisterPlayerURL(string playerId, string playerName, int playerLevel, int avatar, string url) {
@@ -234,6 +237,7 @@ public class InfoController : Singleton<InfoController> {
             }            
         }
         loadingTextures[playerId] = false;
+        www.Dispose();
     }
 
     public string GetPlayerName(string playerId) {

@@ -296,6 +296,10 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 		{
 			onHome();
 		}
+		if (m_Async != null)
+		{
+			m_Slider.value = m_Async.progress;
+		}
 	}
 
 	// ----------------------------------
@@ -886,7 +890,7 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 		{
 			GameObject button = Instantiate(m_GameEndGUI.chestButtonPrefab);
 			button.transform.SetParent(m_GameEndGUI.openChestsParent.transform);
-			button.transform.localPosition = m_GameEndGUI.openChestsParent.transform.position;
+			button.transform.localPosition = Vector3.zero;
 			button.transform.localScale = new Vector3(1f, 1f, 1f);
 			button.GetComponent<ChestButtonGUI>().Init(m_EconomicGUI, i, numChests);
 			chestButtonList.Add(button.GetComponent<ChestButtonGUI>());
@@ -1223,6 +1227,10 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 		if (m_ReportPlayerGUI.comment.text.Length > 0)
 		{
 			m_ReportPlayerGUI.reportButton.interactable = true;
+		}
+		else
+		{
+			m_ReportPlayerGUI.reportButton.interactable = false;
 		}
 		reportPlayerComment = m_ReportPlayerGUI.comment.text;
 	}

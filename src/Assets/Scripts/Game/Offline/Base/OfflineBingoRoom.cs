@@ -67,7 +67,7 @@ public abstract class OfflineBingoRoom<T> : BingoRoom<T> where T : MonoBehaviour
     public override void NewLevel(int newlevel)
     {
 
-        base.NewLevel(level);
+        base.NewLevel(newlevel);
 
         Debug.Log("NewLevel " + newlevel);
         if (newlevel != level)
@@ -120,7 +120,7 @@ public abstract class OfflineBingoRoom<T> : BingoRoom<T> where T : MonoBehaviour
 
     public override string GetMatchId()
     {
-        return roomProperties.roomName + BackendController.GetServerTime().ToString("yyMMddhhmm");
+        return roomProperties.roomName + BackendController.GetServerTime().ToString("yyMMddHHmm");
     }
 
     public override void AddJackpot(int numcards)

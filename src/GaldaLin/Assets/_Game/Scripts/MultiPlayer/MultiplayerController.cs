@@ -641,7 +641,7 @@ public class MultiplayerController : Singleton<MultiplayerController> {
         {
             if (_NewGameState == GameState.Waiting)
             {
-                gameNum = int.Parse(BackendController.GetServerTime().ToString("yyMMddhhmm"));
+                gameNum = int.Parse(BackendController.GetServerTime().ToString("MMddHHmm"));
 
             }
             _MultiplayerManager.SendNewGameState(_NewGameState, gameNum);
@@ -1129,9 +1129,10 @@ public class MultiplayerController : Singleton<MultiplayerController> {
             if (_MultiplayerManager != null)
             {
                 _FindFriendsCallBack = callback;
-                _MultiplayerManager.FindFriends(BackendController.GetFriendIds());
+                _MultiplayerManager.FindFriends(friendsToFind);
                 return;
             }
+            callback();
         }
         else
         {
