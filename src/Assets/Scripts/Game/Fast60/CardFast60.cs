@@ -126,53 +126,53 @@ public class CardFast60 : Card {
 
     public override bool CheckForDoubleLine(IList<int> BallsCalled)
     {
-        int i;
+        int count;
         int i1;
 
-        i = 0;
+        count = 0;
         for (int i2 = 0; i2 < 4; i2++)
         {
 
-            bool bw = true;
-            for (int j1 = 0; j1 < 4 && bw; j1++)
+            bool line = true;
+            for (int j1 = 0; j1 < 4 && line; j1++)
             {
 
                 int n = numbers[i2 * 4 + j1];
 
                 if (!isDisabled[i2 * 4 + j1] && !BallsCalled.Contains(n))
                 {
-                    bw = false;
+                    line = false;
                 }
 
             }
 
-            if (bw)
+            if (line)
             {
 
-                i++;
+                count++;
             }
         }
 
         for (i1 = 0; i1 < 4; i1++)
         {
 
-            bool bw = true;
-            for (int j1 = 0; j1 < 4 && bw; j1++)
+            bool line = true;
+            for (int j1 = 0; j1 < 4 && line; j1++)
             {
 
                 int n = numbers[i1 + j1 * 4];
 
                 if (!isDisabled[i1 + j1 * 4] && !BallsCalled.Contains(n))
                 {
-                    bw = false;
+                    line = false;
                 }
 
             }
 
-            if (bw)
+            if (line)
             {
 
-                i++;
+                count++;
             }
         }
 
@@ -182,7 +182,7 @@ public class CardFast60 : Card {
             (isDisabled[12] || BallsCalled.Contains(numbers[12])) &&
             (isDisabled[15] || BallsCalled.Contains(numbers[15])))
         {
-            i++;
+            count++;
         }
 
         if ((isDisabled[0] || BallsCalled.Contains(numbers[0])) &&
@@ -190,7 +190,7 @@ public class CardFast60 : Card {
             (isDisabled[10] || BallsCalled.Contains(numbers[10])) &&
             (isDisabled[15] || BallsCalled.Contains(numbers[15])))
         {
-            i++;
+            count++;
         }
 
         if ((isDisabled[3] || BallsCalled.Contains(numbers[3])) &&
@@ -198,10 +198,10 @@ public class CardFast60 : Card {
               (isDisabled[9] || BallsCalled.Contains(numbers[9])) &&
               (isDisabled[12] || BallsCalled.Contains(numbers[12])))
         {
-            i++;
+            count++;
         }
 
-        return (i >= 2);
+        return (count >= 2);
     }
 
     public override bool CheckForBingo(IList<int> BallsCalled)
@@ -232,135 +232,135 @@ public class CardFast60 : Card {
     #region Number of cells to call
     public override int Cells2CallLine()
     {
-        int i;
-        int i1, i2, i3;
+        int min;
+        int i1, i2, cellsDia;
 
-        i = 4;
+        min = 4;
 
         for (i1 = 0; i1 < 4; i1++)
         {
 
-            int n = 0;
+            int cellsToMark = 0;
 
             for (i2 = 0; i2 < 4; i2++)
             {
                 bool daub = isDaub[i1 * 4 + i2];
                 if (!isDisabled[i1 * 4 + i2] && !daub)
                 {
-                    n++;
+                    cellsToMark++;
                 }
 
             }
 
-            if (n < i)
+            if (cellsToMark < min)
             {
-                i = n;
+                min = cellsToMark;
             }
         }
 
         for (i1 = 0; i1 < 4; i1++)
         {
 
-            int n = 0;
+            int cellsToMark = 0;
             for (i2 = 0; i2 < 4; i2++)
             {
                 bool daub = isDaub[i1 + i2 * 4];
                 if (!isDisabled[i1 + i2 * 4] && !daub)
                 {
-                    n++;
+                    cellsToMark++;
                 }
 
             }
-            if (n < i)
+            if (cellsToMark < min)
             {
-                i = n;
+                min = cellsToMark;
             }
         }
 
-        i3 = 0;
-        i3 += Cell2Daub(0);
-        i3 += Cell2Daub(3);
-        i3 += Cell2Daub(12);
-        i3 += Cell2Daub(15);
+        cellsDia = 0;
+        cellsDia += Cell2Daub(0);
+        cellsDia += Cell2Daub(3);
+        cellsDia += Cell2Daub(12);
+        cellsDia += Cell2Daub(15);
 
-        if (i3 < i)
+        if (cellsDia < min)
         {
-            i = i3;
+            min = cellsDia;
         }
 
-        i3 = 0;
-        i3 += Cell2Daub(0);
-        i3 += Cell2Daub(5);
-        i3 += Cell2Daub(10);
-        i3 += Cell2Daub(15);
+        cellsDia = 0;
+        cellsDia += Cell2Daub(0);
+        cellsDia += Cell2Daub(5);
+        cellsDia += Cell2Daub(10);
+        cellsDia += Cell2Daub(15);
 
-        if (i3 < i)
+        if (cellsDia < min)
         {
-            i = i3;
+            min = cellsDia;
         }
 
-        i3 = 0;
-        i3 += Cell2Daub(3);
-        i3 += Cell2Daub(6);
-        i3 += Cell2Daub(9);
-        i3 += Cell2Daub(12);
+        cellsDia = 0;
+        cellsDia += Cell2Daub(3);
+        cellsDia += Cell2Daub(6);
+        cellsDia += Cell2Daub(9);
+        cellsDia += Cell2Daub(12);
 
-        if (i3 < i)
+        if (cellsDia < min)
         {
-            i = i3;
+            min = cellsDia;
         }
-        return i;
+        return min;
     }
 
     public override int Cells2CallDoubleLine()
     {
 
-        int i, j, k;
+        int min, j, k;
         int n;
-        int i01;
+        int cellsDia;
 
-        i = 8;
+        min = 8;
 
         for (j = 0; j < 4; j++)
         {
 
-            int m = 0;
+            int cellsToMark = 0;
             for (k = 0; k < 4; k++)
             {
                 bool daub = isDaub[j * 4 + k];
                 if (!isDisabled[j * 4 + k] && !daub)
                 {
-                    m++;
+                    cellsToMark++;
                 }
 
             }
 
-            if (m < i)
+            if (cellsToMark < min)
             {
                 for (n = j + 1; n < 4; n++)
                 {
 
-                    int nn = 0;
+                    int cellsSecondLine = 0;
                     for (int n2 = 0; n2 < 4; n2++)
                     {
                         bool daub = isDaub[n * 4 + n2];
                         if (!isDisabled[n * 4 + n2] && !daub)
                         {
-                            nn++;
+                            cellsSecondLine++;
                         }
 
                     }
 
-                    if ((m + nn) < i)
+                    if ((cellsToMark + cellsSecondLine) < min)
                     {
-                        i = m + nn;
+                        min = cellsToMark + cellsSecondLine;
                     }
                 }
 
                 for (n = 0; n < 4; n++)
                 {
 
-                    int nn = 0;
+                    int cellsSecondLine = 0;
                     for (int n2 = 0; n2 < 4; n2++)
                     {
 
@@ -369,61 +369,61 @@ public class CardFast60 : Card {
                             bool daub = isDaub[n2 * 4 + n];
                             if (!isDisabled[n2 * 4 + n] && !daub)
                             {
-                                nn++;
+                                cellsSecondLine++;
                             }
                         }
                     }
 
-                    if ((m + nn) < i)
+                    if ((cellsToMark + cellsSecondLine) < min)
                     {
-                        i = m + nn;
+                        min = cellsToMark + cellsSecondLine;
                     }
 
                 }
 
-                i01 = 0;
+                cellsDia = 0;
                 if (j != 0)
-                    i01 += Cell2Daub(0);
+                    cellsDia += Cell2Daub(0);
                 if (j != 0)
-                    i01 += Cell2Daub(3);
+                    cellsDia += Cell2Daub(3);
                 if (j != 3)
-                    i01 += Cell2Daub(12);
+                    cellsDia += Cell2Daub(12);
                 if (j != 3)
-                    i01 += Cell2Daub(15);
+                    cellsDia += Cell2Daub(15);
 
-                if ((m + i01) < i)
+                if ((cellsToMark + cellsDia) < min)
                 {
-                    i = m + i01;
+                    min = cellsToMark + cellsDia;
                 }
 
-                i01 = 0;
+                cellsDia = 0;
                 if (j != 0)
-                    i01 += Cell2Daub(0);
+                    cellsDia += Cell2Daub(0);
                 if (j != 1)
-                    i01 += Cell2Daub(5);
+                    cellsDia += Cell2Daub(5);
                 if (j != 2)
-                    i01 += Cell2Daub(10);
+                    cellsDia += Cell2Daub(10);
                 if (j != 3)
-                    i01 += Cell2Daub(15);
+                    cellsDia += Cell2Daub(15);
 
-                if ((m + i01) < i)
+                if ((cellsToMark + cellsDia) < min)
                 {
-                    i = m + i01;
+                    min = cellsToMark + cellsDia;
                 }
 
-                i01 = 0;
+                cellsDia = 0;
                 if (j != 0)
-                    i01 += Cell2Daub(3);
+                    cellsDia += Cell2Daub(3);
                 if (j != 1)
-                    i01 += Cell2Daub(6);
+                    cellsDia += Cell2Daub(6);
                 if (j != 2)
-                    i01 += Cell2Daub(9);
+                    cellsDia += Cell2Daub(9);
                 if (j != 3)
-                    i01 += Cell2Daub(12);
+                    cellsDia += Cell2Daub(12);
 
-                if ((m + i01) < i)
+                if ((cellsToMark + cellsDia) < min)
                 {
-                    i = m + i01;
+                    min = cellsToMark + cellsDia;
                 }
             }
 
@@ -431,33 +431,33 @@ public class CardFast60 : Card {
         }
 
 
-        if (i == 0)
+        if (min == 0)
         {
 
-            return i;
+            return min;
         }
 
 
         for (j = 0; j < 4; j++)
         {
 
-            int m = 0;
+            int cellsToMark = 0;
             for (k = 0; k < 4; k++)
             {
                 bool daub = isDaub[k * 4 + j];
                 if (!isDisabled[k * 4 + j] && !daub)
                 {
-                    m++;
+                    cellsToMark++;
                 }
 
             }
 
-            if (m < i)
+            if (cellsToMark < min)
             {
                 for (n = j + 1; n < 4; n++)
                 {
 
-                    int nn = 0;
+                    int cellsSecondLine = 0;
                     for (int n2 = 0; n2 < 4; n2++)
                     {
                         if (j != n)
@@ -465,61 +465,61 @@ public class CardFast60 : Card {
                             bool daub = isDaub[n2 * 4 + n];
                             if (!isDisabled[n2 * 4 + n] && !daub)
                             {
-                                nn++;
+                                cellsSecondLine++;
                             }
                         }
                     }
 
-                    if ((m + nn) < i)
+                    if ((cellsToMark + cellsSecondLine) < min)
                     {
-                        i = m + nn;
+                        min = cellsToMark + cellsSecondLine;
                     }
                 }
 
-                i01 = 0;
+                cellsDia = 0;
                 if (j != 0)
-                    i01 += Cell2Daub(0);
+                    cellsDia += Cell2Daub(0);
                 if (j != 3)
-                    i01 += Cell2Daub(3);
+                    cellsDia += Cell2Daub(3);
                 if (j != 0)
-                    i01 += Cell2Daub(12);
+                    cellsDia += Cell2Daub(12);
                 if (j != 3)
-                    i01 += Cell2Daub(15);
+                    cellsDia += Cell2Daub(15);
 
-                if ((m + i01) < i)
+                if ((cellsToMark + cellsDia) < min)
                 {
-                    i = m + i01;
+                    min = cellsToMark + cellsDia;
                 }
 
 
-                i01 = 0;
+                cellsDia = 0;
                 if (j != 0)
-                    i01 += Cell2Daub(0);
+                    cellsDia += Cell2Daub(0);
                 if (j != 1)
-                    i01 += Cell2Daub(5);
+                    cellsDia += Cell2Daub(5);
                 if (j != 2)
-                    i01 += Cell2Daub(10);
+                    cellsDia += Cell2Daub(10);
                 if (j != 3)
-                    i01 += Cell2Daub(15);
+                    cellsDia += Cell2Daub(15);
 
-                if ((m + i01) < i)
+                if ((cellsToMark + cellsDia) < min)
                 {
-                    i = m + i01;
+                    min = cellsToMark + cellsDia;
                 }
 
-                i01 = 0;
+                cellsDia = 0;
                 if (j != 3)
-                    i01 += Cell2Daub(3);
+                    cellsDia += Cell2Daub(3);
                 if (j != 2)
-                    i01 += Cell2Daub(6);
+                    cellsDia += Cell2Daub(6);
                 if (j != 1)
-                    i01 += Cell2Daub(9);
+                    cellsDia += Cell2Daub(9);
                 if (j != 0)
-                    i01 += Cell2Daub(12);
+                    cellsDia += Cell2Daub(12);
 
-                if ((m + i01) < i)
+                if ((cellsToMark + cellsDia) < min)
                 {
-                    i = m + i01;
+                    min = cellsToMark + cellsDia;
                 }
             }
 
@@ -534,9 +534,9 @@ public class CardFast60 : Card {
         n += Cell2Daub(5);
         n += Cell2Daub(10);
 
-        if (n < i)
+        if (n < min)
         {
-            i = n;
+            min = n;
         }
 
 
@@ -548,9 +548,9 @@ public class CardFast60 : Card {
         n += Cell2Daub(6);
         n += Cell2Daub(9);
 
-        if (n < i)
+        if (n < min)
         {
-            i = n;
+            min = n;
         }
 
 
@@ -564,19 +564,19 @@ public class CardFast60 : Card {
         n += Cell2Daub(9);
         n += Cell2Daub(12);
 
-        if (n < i)
+        if (n < min)
         {
-            i = n;
+            min = n;
         }
 
-        return i;
+        return min;
     }
 
     public override int Cells2CallBingo()
     {
-        int i;
+        int cellsToMark2Bingo;
 
-        i = 0;
+        cellsToMark2Bingo = 0;
         for (int j = 0; j < 4; j++)
         {
             for (int k = 0; k < 4; k++)
@@ -584,13 +584,13 @@ public class CardFast60 : Card {
                 bool daub = isDaub[j * 4 + k];
                 if (!isDisabled[j * 4 + k] && !daub)
                 {
-                    i++;
+                    cellsToMark2Bingo++;
                 }
 
             }
         }
 
-        return i;
+        return cellsToMark2Bingo;
     }
 
     private int Cell2Daub(int cell)
