@@ -72,11 +72,11 @@ public class ObjectiveContent : MonoBehaviour
         row.transform.SetParent(gameObject.transform, true);
         row.GetComponent<RectTransform>().SetPositionOfPivot(new Vector2(-width/10,-rows.Count() * swift + firstpos));
         row.GetComponent<RectTransform>().SetDefaultScale();
-        ObjectiveGUI objectiveResults = row.GetComponent<ObjectiveGUI>();
-        objectiveResults.Init(code, type, description, progress, coins, tickets, ActionState);
-        objectiveResults.SetPrevNavigationElements(prevObjectiveGUI, closeButton, scrollbar);
+        ObjectiveGUI objectiveGUI = row.GetComponent<ObjectiveGUI>();
+        objectiveGUI.Init(code, type, description, progress, coins, tickets, ActionState);
+        objectiveGUI.SetPrevNavigationElements(prevObjectiveGUI, closeButton, scrollbar);
         rows.Add(row);
 
-        prevObjectiveGUI = objectiveResults;
+        prevObjectiveGUI = objectiveGUI;
     }
 }

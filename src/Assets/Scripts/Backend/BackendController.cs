@@ -1056,14 +1056,14 @@ public class BackendController
 				{
 					UnityEngine.Debug.Log("[PLAYFAB GetFriendsList] " + result);
 					friends = new List<string>();
-					foreach (FriendInfo i in result.Friends)
+					foreach (FriendInfo friendInfo in result.Friends)
 					{
-						UnityEngine.Debug.Log("[PLAYFAB Friend] " + i.TitleDisplayName);
-						if (i.FacebookInfo != null)
+						UnityEngine.Debug.Log("[PLAYFAB Friend] " + friendInfo.TitleDisplayName);
+						if (friendInfo.FacebookInfo != null)
 						{
-							UnityEngine.Debug.Log("[PLAYFAB Friend] " + i.FacebookInfo.FullName);
+							UnityEngine.Debug.Log("[PLAYFAB Friend] " + friendInfo.FacebookInfo.FullName);
 						}
-						friends.Add(i.FriendPlayFabId);
+						friends.Add(friendInfo.FriendPlayFabId);
 					}
 					friendList = result.Friends;
 					if (callback != null)

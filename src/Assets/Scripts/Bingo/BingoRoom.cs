@@ -557,10 +557,10 @@ public abstract class BingoRoom<T> : Singleton<T>, IBingoRoom where T : MonoBeha
         for (int i = 0; i < _cards.Length; i++)
         {
             Card card = _cards[i];
-            int cards2call = CheckCardRanking(card);
-            if (cards2call < ranking[playerId])
+            int cells2call = CheckCardRanking(card);
+            if (cells2call < ranking[playerId])
             {
-                ranking[playerId] = cards2call;
+                ranking[playerId] = cells2call;
                 changed = true;
             }
         }
@@ -582,33 +582,33 @@ public abstract class BingoRoom<T> : Singleton<T>, IBingoRoom where T : MonoBeha
             return;
         }
         Card card = GetCard(playerId,numcard);
-        int cards2call = CheckCardRanking(card);
-        if (cards2call < ranking[playerId])
+        int cells2call = CheckCardRanking(card);
+        if (cells2call < ranking[playerId])
         {
-            ranking[playerId] = cards2call;
+            ranking[playerId] = cells2call;
             roomBroadcaster.BroadcastRanking(ranking);
         }
     }
 
     protected int CheckCardRanking(Card card)
     {
-        int cards2call = 99;
+        int cells2call = 99;
         switch (GetGameState())
         {
             case GameState.ToLine:
             case GameState.Line:
-                cards2call = card.Cells2Call(GameCallType.Line);
+                cells2call = card.Cells2Call(GameCallType.Line);
                 break;
             case GameState.ToDoubleLine:
             case GameState.DoubleLine:
-                cards2call = card.Cells2Call(GameCallType.DoubleLine);
+                cells2call = card.Cells2Call(GameCallType.DoubleLine);
                 break;
             case GameState.ToBingo:
             case GameState.Bingo:
-                cards2call = card.Cells2Call(GameCallType.Bingo);
+                cells2call = card.Cells2Call(GameCallType.Bingo);
                 break;
         }
-        return cards2call;
+        return cells2call;
     }
 
     public virtual IList<PlayerInRoom> GetPlayersInRoom()

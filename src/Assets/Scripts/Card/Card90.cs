@@ -11,18 +11,18 @@ public class Card90 : Card
                                     0,  72,   0,   0,  83,
                                     0,   0 };
 
-    public Card90(int[] CardTest) : base(27)
+    public Card90(int[] cardNumbers) : base(27)
     {
         for (var c = 0; c < 27; c++)
         {
 
-            if (CardTest[c] == 0)
+            if (cardNumbers[c] == 0)
             {
                 disableCell(c);
             }
             else
             {
-                numbers[c] = CardTest[c];
+                numbers[c] = cardNumbers[c];
             }
         }
     }

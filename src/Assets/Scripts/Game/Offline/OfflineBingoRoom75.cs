@@ -20,12 +20,12 @@ public class OfflineBingoRoom75 : OfflineBingoRoom<OfflineBingoRoom75>
 	{
 		if (!noRepitNumbers)
 		{
-			Card[] dummy = new Card[ncards];
+			Card[] cards = new Card[ncards];
 			for (int i = 0; i < ncards; i++)
 			{
-				dummy[i] = new Card75(IsTutorial);
+				cards[i] = new Card75(IsTutorial);
 			}
-			return dummy;
+			return cards;
 		}
 		return Card75Factory.GenerateCardsNOrepitedNumbers(ncards);
 	}

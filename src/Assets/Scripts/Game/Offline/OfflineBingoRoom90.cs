@@ -20,12 +20,12 @@ public class OfflineBingoRoom90 : OfflineBingoRoom<OfflineBingoRoom90>
 	{
 		if (!noRepitNumbers)
 		{
-			Card[] dummy = new Card[ncards];
+			Card[] cards = new Card[ncards];
 			for (int i = 0; i < ncards; i++)
 			{
-				dummy[i] = new Card90(IsTutorial);
+				cards[i] = new Card90(IsTutorial);
 			}
-			return dummy;
+			return cards;
 		}
 		return Card90Factory.GenerateCardsNOrepitedNumbers(ncards);
 	}

@@ -17,12 +17,12 @@ public class OfflineBingoRoomFast60 : OfflineBingoRoom<OfflineBingoRoomFast60>
     {
         if (!noRepitNumbers)
         {
-            Card[] dummy = new Card[ncards];
+            Card[] cards = new Card[ncards];
             for (int i = 0; i < ncards; i++)
             {
-                dummy[i] = new CardFast60(IsTutorial);
+                cards[i] = new CardFast60(IsTutorial);
             }
-            return dummy;
+            return cards;
         }
         return CardFast60Factory.GenerateCardsNOrepitedNumbers(ncards);
     }
