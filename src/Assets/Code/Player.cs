@@ -208,14 +208,14 @@ public class Player
         }
         if (playerDictionary.ContainsKey("collectedItems"))
         {
-            string[] rooms = playerDictionary["collectedItems"].Value.Split('|');
+            string[] items = playerDictionary["collectedItems"].Value.Split('|');
             for (int r = 0; r < player.collectedItems.GetLength(0); r++)
             {
                 for (int i = 0; i < player.collectedItems.GetLength(1); i++)
                 {
-                    if ((r * 8 + i) < rooms.Length)
+                    if ((r * 8 + i) < items.Length)
                     {
-                        if (rooms[(r * 8 + i)].Equals(bool.TrueString))
+                        if (items[(r * 8 + i)].Equals(bool.TrueString))
                         {
                             player.collectedItems[r, i] = true;
                         }
@@ -258,16 +258,16 @@ public class Player
                 player.roomLeaderboards = new int[leaderboards.Length - 1];
                 for (int r = 0; r < leaderboards.Length; r++)
                 {
-                    int stars = 0;
+                    int coins = 0;
                     try {
-                        stars = Int32.Parse(leaderboards[r]);
+                        coins = Int32.Parse(leaderboards[r]);
                     } catch (FormatException) {
-                        stars = 0;
+                        coins = 0;
                     }
 
                     if (r < player.roomLeaderboards.Length)
                     {
-                        player.roomLeaderboards[r] = stars;
+                        player.roomLeaderboards[r] = coins;
                     }
                 }
             }
@@ -275,7 +275,7 @@ public class Player
 
         if (playerDictionary.ContainsKey("updated"))
         {
-            player.updated = UtilsBingo.Parse2DataTime(playerDictionary["updated"].Value);
+            player.updated = UtilsBingo.Parse2DateTime(playerDictionary["updated"].Value);
         }
 
         return player;
@@ -416,7 +416,7 @@ public class Player
 
         if (playerDictionary.ContainsKey("periodNextResetTime"))
         {
-            player.periodNextResetTime = UtilsBingo.Parse2DataTime(playerDictionary["periodNextResetTime"].Value);
+            player.periodNextResetTime = UtilsBingo.Parse2DateTime(playerDictionary["periodNextResetTime"].Value);
         }
 
 
@@ -438,12 +438,12 @@ public class Player
 
         if (playerDictionary.ContainsKey("limitedDealExpireTime"))
         {
-            player.limitedDealExpireTime = UtilsBingo.Parse2DataTime(playerDictionary["limitedDealExpireTime"].Value);
+            player.limitedDealExpireTime = UtilsBingo.Parse2DateTime(playerDictionary["limitedDealExpireTime"].Value);
         }
 
         if (playerDictionary.ContainsKey("rewardLeftTime"))
         {
-            player.rewardLeftTime = UtilsBingo.Parse2DataTime(playerDictionary["rewardLeftTime"].Value);
+            player.rewardLeftTime = UtilsBingo.Parse2DateTime(playerDictionary["rewardLeftTime"].Value);
         }
 
         if (playerDictionary.ContainsKey("rewardDaysCollected"))
@@ -453,7 +453,7 @@ public class Player
 
         if (playerDictionary.ContainsKey("rewardLastCollectedTime"))
         {
-            player.rewardLastCollectedTime = UtilsBingo.Parse2DataTime(playerDictionary["rewardLastCollectedTime"].Value);
+            player.rewardLastCollectedTime = UtilsBingo.Parse2DateTime(playerDictionary["rewardLastCollectedTime"].Value);
         }
 
         if (playerDictionary.ContainsKey("selectedRoom"))
@@ -471,14 +471,14 @@ public class Player
         }
         if (playerDictionary.ContainsKey("collectedItems"))
         {
-            string[] rooms = playerDictionary["collectedItems"].Value.Split('|');
+            string[] items = playerDictionary["collectedItems"].Value.Split('|');
             for (int r = 0; r < player.collectedItems.GetLength(0); r++)
             {
                 for (int i = 0; i < player.collectedItems.GetLength(1); i++)
                 {
-                    if((r * 8 + i) < rooms.Length)
+                    if((r * 8 + i) < items.Length)
                     {
-                        if (rooms[(r * 8 + i)].Equals(bool.TrueString))
+                        if (items[(r * 8 + i)].Equals(bool.TrueString))
                         {
                             player.collectedItems[r, i] = true;
                         }
@@ -551,7 +551,7 @@ public class Player
 
         if (playerDictionary.ContainsKey("appRateLastAskedTime"))
         {
-            player.appRateLastAskedTime = UtilsBingo.Parse2DataTime(playerDictionary["appRateLastAskedTime"].Value);
+            player.appRateLastAskedTime = UtilsBingo.Parse2DateTime(playerDictionary["appRateLastAskedTime"].Value);
         }
 
         if (playerDictionary.ContainsKey("rate"))
@@ -561,7 +561,7 @@ public class Player
 
         if (playerDictionary.ContainsKey("adsLastShowTime"))
         {
-            player.adsLastShowTime = UtilsBingo.Parse2DataTime(playerDictionary["adsLastShowTime"].Value);
+            player.adsLastShowTime = UtilsBingo.Parse2DateTime(playerDictionary["adsLastShowTime"].Value);
         }
 
         if (playerDictionary.ContainsKey("isPayer"))
@@ -606,7 +606,7 @@ public class Player
 
         if (playerDictionary.ContainsKey("tomZodi"))
         {
-            player.tomZodi = UtilsBingo.Parse2DataTime(playerDictionary["tomZodi"].Value);
+            player.tomZodi = UtilsBingo.Parse2DateTime(playerDictionary["tomZodi"].Value);
         }
 
         if (playerDictionary.ContainsKey("gdprAdsConsent"))
@@ -615,7 +615,7 @@ public class Player
         }
         if (playerDictionary.ContainsKey("gdprAdsConsentUpdated"))
         {
-            player.gdprAdsConsentUpdated = UtilsBingo.Parse2DataTime(playerDictionary["gdprAdsConsentUpdated"].Value);
+            player.gdprAdsConsentUpdated = UtilsBingo.Parse2DateTime(playerDictionary["gdprAdsConsentUpdated"].Value);
         }
         if (playerDictionary.ContainsKey("gdprAnalyticsConsent"))
         {
@@ -623,7 +623,7 @@ public class Player
         }
         if (playerDictionary.ContainsKey("gdprAnalyticsConsentUpdated"))
         {
-            player.gdprAnalyticsConsentUpdated = UtilsBingo.Parse2DataTime(playerDictionary["gdprAnalyticsConsentUpdated"].Value);
+            player.gdprAnalyticsConsentUpdated = UtilsBingo.Parse2DateTime(playerDictionary["gdprAnalyticsConsentUpdated"].Value);
         }
         
         if (playerDictionary.ContainsKey("noRepeatNumbers"))
@@ -633,12 +633,12 @@ public class Player
 
         if (playerDictionary.ContainsKey("created"))
         {
-            player.created = UtilsBingo.Parse2DataTime(playerDictionary["created"].Value);
+            player.created = UtilsBingo.Parse2DateTime(playerDictionary["created"].Value);
         }
 
         if (playerDictionary.ContainsKey("updated"))
         {
-            player.updated = UtilsBingo.Parse2DataTime(playerDictionary["updated"].Value);
+            player.updated = UtilsBingo.Parse2DateTime(playerDictionary["updated"].Value);
         }
 
         return player;
@@ -667,14 +667,14 @@ public class Player
         return arrayString;
     }
 
-    public static int[] String2IntArray(string array)
+    public static int[] String2IntArray(string arrayString)
     {
-        if (string.IsNullOrEmpty(array))
+        if (string.IsNullOrEmpty(arrayString))
         {
             return new int[0];
         }
 
-        string[] stringArray = array.Split(',');
+        string[] stringArray = arrayString.Split(',');
         int[] intArray = new int[stringArray.Length];
 
         for(int i = 0; i < stringArray.Length; i++)

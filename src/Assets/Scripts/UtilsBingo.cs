@@ -152,7 +152,7 @@ public static class UtilsBingo
         return new Serializer();
     }
 
-    public static DateTime Parse2DataTime(string date)
+    public static DateTime Parse2DateTime(string date)
     {
         return DateTime.Parse(date, ci);
     }
