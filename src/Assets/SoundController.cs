@@ -124,13 +124,13 @@ public class SoundController : MonoBehaviour {
             }
 			if (!lFound && lAudioSource.Length < 16)
             {
-                AudioSource lAudioSource2 = lAudioListener.gameObject.AddComponent<AudioSource>();
-                lAudioSource2.rolloffMode = AudioRolloffMode.Linear;
-                lAudioSource2.loop = loop;
-                lAudioSource2.clip = pAudioClip;
-				lAudioSource2.ignoreListenerVolume = true;
-				lAudioSource2.playOnAwake = false;
-                lAudioSource2.Play();
+                AudioSource lNewAudioSource = lAudioListener.gameObject.AddComponent<AudioSource>();
+                lNewAudioSource.rolloffMode = AudioRolloffMode.Linear;
+                lNewAudioSource.loop = loop;
+                lNewAudioSource.clip = pAudioClip;
+				lNewAudioSource.ignoreListenerVolume = true;
+				lNewAudioSource.playOnAwake = false;
+                lNewAudioSource.Play();
             }
         }
     }
@@ -166,11 +166,11 @@ public class SoundController : MonoBehaviour {
             }
 			if (!lFound && lAudioSource.Length < 16)
             {
-                AudioSource lAudioSource2 = lAudioListener.gameObject.AddComponent<AudioSource>();
-                lAudioSource2.rolloffMode = AudioRolloffMode.Linear;
-				lAudioSource2.playOnAwake = false;
-				lAudioSource2.volume = 1f;
-				lAudioSource2.PlayOneShot(pAudioClip);
+                AudioSource lNewAudioSource = lAudioListener.gameObject.AddComponent<AudioSource>();
+                lNewAudioSource.rolloffMode = AudioRolloffMode.Linear;
+				lNewAudioSource.playOnAwake = false;
+				lNewAudioSource.volume = 1f;
+				lNewAudioSource.PlayOneShot(pAudioClip);
             }
         }
     }
@@ -203,7 +203,7 @@ public class SoundController : MonoBehaviour {
 			{
 				for (int i = 0; i < lAudioSource.Length; i++)
 				{
-					if (lAudioSource[i].ignoreListenerVolume && lAudioSource[i].isPlaying && ((object)lAudioSource [i].clip).Equals ((object)pAudioClip) && lAudioSource [i].isPlaying) {
+					if (lAudioSource[i].ignoreListenerVolume && lAudioSource[i].isPlaying && lAudioSource [i].clip.Equals (pAudioClip) && lAudioSource [i].isPlaying) {
 						return true;
 					}
 				}
@@ -361,12 +361,12 @@ public class SoundController : MonoBehaviour {
 		PlayMusic (m_MusicGame, true);		
 	}
 
-	public void Play_CallOut(int number, BingoType m_BingoType)
+	public void Play_CallOut(int number, BingoType bingoType)
 	{
 		if (m_bingoSounds == null) {
 			return;
 		}
-		if (m_BingoType == BingoType.Bingo75 || m_BingoType == BingoType.BingoFast60) {
+		if (bingoType == BingoType.Bingo75 || bingoType == BingoType.BingoFast60) {
 			if (m_bingoSounds.m_Bingo75NumbersCallOuts.Length == 75) {
 				if (number - 1 < 0 || number > m_bingoSounds.m_Bingo75NumbersCallOuts.Length) {
 					return;	

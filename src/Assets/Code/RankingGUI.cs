@@ -68,8 +68,7 @@ public class RankingGUI : MonoBehaviour, IRoomReceiver
                 {
                     GameObject o = GetRankingItem(msg.user);
                     o.GetComponent<RankingItemGUI>().SetNumber("");
-                    int pos = posForNewPlayer;
-                    MoveToPosition(o, pos);
+                    MoveToPosition(o, posForNewPlayer);
                     posForNewPlayer++;
                 }
 
@@ -91,8 +90,8 @@ public class RankingGUI : MonoBehaviour, IRoomReceiver
         int i = 0;
         for (int v = 0; v <= MAX_VALUE_TO_SHOW; v++)
         {
-            List<string> namesInv = GetPlayersWithNumber(ranking, v);
-            foreach (string name in namesInv)
+            List<string> namesWithValue = GetPlayersWithNumber(ranking, v);
+            foreach (string name in namesWithValue)
             {
                 GameObject o = GetRankingItem(name);
                 o.GetComponent<RankingItemGUI>().SetNumber(v.ToString());
@@ -109,19 +108,19 @@ public class RankingGUI : MonoBehaviour, IRoomReceiver
         }
 
         posForNewPlayer = i;
-        List<string> namesBigspr = GetPlayersBiggerThanNumber(ranking, 9);
-        foreach (string name in namesBigspr)
+        List<string> namesAboveMax = GetPlayersBiggerThanNumber(ranking, MAX_VALUE_TO_SHOW);
+        foreach (string name in namesAboveMax)
         {
             GameObject o = GetRankingItem(name);
             o.GetComponent<RankingItemGUI>().SetNumber("");
             MoveToPosition(o, OUT_RANKING_POS);
         }
 
-        foreach (string name2 in rankingItems.Keys)
+        foreach (string name in rankingItems.Keys)
         {
-            if (!ranking.ContainsKey(name2))
+            if (!ranking.ContainsKey(name))
             {
-                MoveToPosition(rankingItems[name2], OUT_RANKING_POS);
+                MoveToPosition(rankingItems[name], OUT_RANKING_POS);
             }
         }
     }

@@ -98,17 +98,17 @@ public class SocialChatGUI : MonoBehaviour, IRoomReceiver
         }
         else if (gameState == GameState.DoubleLine)
         {
-            Texture playerSprite2 = InfoController.Instance.GetPlayerSprite(userId);
-            string playerName2 = InfoController.Instance.GetPlayerName(userId);
-            string sentine2 = I2.Loc.LocalizationManager.GetTermTranslation("player.calls.doubleline");
-            m_ChatGUI.NewMessageToSlider(ChatMessageType.DoubleLine, userId, playerName2 + sentine2, playerSprite2, isBig: false, color);
+            Texture playerSprite = InfoController.Instance.GetPlayerSprite(userId);
+            string playerName = InfoController.Instance.GetPlayerName(userId);
+            string sentine = I2.Loc.LocalizationManager.GetTermTranslation("player.calls.doubleline");
+            m_ChatGUI.NewMessageToSlider(ChatMessageType.DoubleLine, userId, playerName + sentine, playerSprite, isBig: false, color);
         }
         else if (gameState == GameState.Bingo)
         {
-            Texture playerSprite3 = InfoController.Instance.GetPlayerSprite(userId);
-            string playerName3 = InfoController.Instance.GetPlayerName(userId);
-            string sentine3 = LocalizationManager.GetTermTranslation("player.calls.bingo");
-            m_ChatGUI.NewMessageToSlider(ChatMessageType.Bingo, userId, playerName3 + sentine3, playerSprite3, isBig: false, color);
+            Texture playerSprite = InfoController.Instance.GetPlayerSprite(userId);
+            string playerName = InfoController.Instance.GetPlayerName(userId);
+            string sentine = LocalizationManager.GetTermTranslation("player.calls.bingo");
+            m_ChatGUI.NewMessageToSlider(ChatMessageType.Bingo, userId, playerName + sentine, playerSprite, isBig: false, color);
         }
 
         m_PlayersGUI.PutPlayers2Slider();

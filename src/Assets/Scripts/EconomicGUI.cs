@@ -270,7 +270,7 @@ public class EconomicGUI : MonoBehaviour
 
 	private GameObject m_SelectedOnClose;
 
-	private GameObject m_SelectedOnClose2;
+	private GameObject m_SelectedOnCloseCredits;
 
 	private int selectedRoom;
 
@@ -291,7 +291,7 @@ public class EconomicGUI : MonoBehaviour
 		m_SettingsGUI.offlineDropdown.value = PlayerController.Instance.Player.offlineVelocity;
 		m_SettingsGUI.offlineOnly.isOn = PlayerController.Instance.Player.offlineOnly;
 		m_SettingsGUI.norepeatNumbersToggle.isOn = PlayerController.Instance.Player.noRepeatNumbers;
-		bool flag = false;
+		bool timeDealShown = false;
 		if (!PlayerController.Instance.Player.tutorial && Application.loadedLevelName.Equals("MainMenu"))
 		{
 			TimeDeal currentTimeDeal = PlayerController.Instance.GetCurrentTimeDeal();
@@ -309,10 +309,10 @@ public class EconomicGUI : MonoBehaviour
 				m_LimitedTimeDealGUI.keysText.text = currentTimeDeal.keys.ToString();
 				m_LimitedTimeDealGUI.time2ExpireText.text = PlayerController.Instance.GetLimitedDealTimeLeft();
 				GUIAnimSystem.Instance.MoveIn(m_LimitedTimeDealGUI.dealButton.transform, true);
-				flag = true;
+				timeDealShown = true;
 			}
 		}
-		if (!flag)
+		if (!timeDealShown)
 		{
 			Navigation navigation = m_LimitedTimeDealGUI.button.navigation;
 			navigation.mode = Navigation.Mode.None;
@@ -640,12 +640,12 @@ public class EconomicGUI : MonoBehaviour
 
 	private void PopulateCollections()
 	{
-		string termTranslation = I2.Loc.LocalizationManager.GetTermTranslation("roomname." + selectedRoom);
-		if (string.IsNullOrEmpty(termTranslation))
+		string roomName = I2.Loc.LocalizationManager.GetTermTranslation("roomname." + selectedRoom);
+		if (string.IsNullOrEmpty(roomName))
 		{
-			termTranslation = InfoController.Instance.GameInfo.Rooms[selectedRoom].roomName;
+			roomName = InfoController.Instance.GameInfo.Rooms[selectedRoom].roomName;
 		}
-		m_CollectionablesGUI.roomName.text = termTranslation;
+		m_CollectionablesGUI.roomName.text = roomName;
 		for (int i = 0; i < m_CollectionablesGUI.itemsRawImage.Length; i++)
 		{
 			if (PlayerController.Instance.IsCollectedItem(selectedRoom, i))
@@ -696,8 +696,8 @@ public class EconomicGUI : MonoBehaviour
 
 	public void OnNextCollection()
 	{
-		int num = InfoController.Instance.GameInfo.Rooms.Length;
-		if (selectedRoom < num - 1)
+		int roomCount = InfoController.Instance.GameInfo.Rooms.Length;
+		if (selectedRoom < roomCount - 1)
 		{
 			selectedRoom++;
 			PopulateCollections();
@@ -803,9 +803,9 @@ public class EconomicGUI : MonoBehaviour
 	public void OnInvite()
 	{
 		SoundController.Instance.Play_SoundClick();
-		string termTranslation = I2.Loc.LocalizationManager.GetTermTranslation("friend.request.title");
-		string termTranslation2 = I2.Loc.LocalizationManager.GetTermTranslation("friend.request");
-		UtilsBingo.ShareText(termTranslation, termTranslation2, "https://media.example/img/share.png", delegate
+		string title = I2.Loc.LocalizationManager.GetTermTranslation("friend.request.title");
+		string text = I2.Loc.LocalizationManager.GetTermTranslation("friend.request");
+		UtilsBingo.ShareText(title, text, "https://media.example/img/share.png", delegate
 		{
 			FriendsAppRequestCallback();
 		});
@@ -912,14 +912,14 @@ public class EconomicGUI : MonoBehaviour
 
 	public void OnNextRoomLeaderboard()
 	{
-		int num = InfoController.Instance.GameInfo.Rooms.Length;
-		if (selectedRoom < num - 1)
+		int roomCount = InfoController.Instance.GameInfo.Rooms.Length;
+		if (selectedRoom < roomCount - 1)
 		{
 			selectedRoom++;
 			LoadRoomLeaderboardInfo();
 			LoadRoomLeaderboardData();
 		}
-		if (selectedRoom == num - 1)
+		if (selectedRoom == roomCount - 1)
 		{
 			EventSystem.current.SetSelectedGameObject(m_LeaderboardGUI.prevButton.gameObject);
 		}
@@ -929,12 +929,12 @@ public class EconomicGUI : MonoBehaviour
 	{
 		m_LeaderboardGUI.prevButton.interactable = selectedRoom > 0;
 		m_LeaderboardGUI.nextButton.interactable = selectedRoom < InfoController.Instance.GameInfo.Rooms.Length - 1;
-		string termTranslation = I2.Loc.LocalizationManager.GetTermTranslation("roomname." + selectedRoom);
-		if (string.IsNullOrEmpty(termTranslation))
+		string roomName = I2.Loc.LocalizationManager.GetTermTranslation("roomname." + selectedRoom);
+		if (string.IsNullOrEmpty(roomName))
 		{
-			termTranslation = InfoController.Instance.GameInfo.Rooms[selectedRoom].roomName;
+			roomName = InfoController.Instance.GameInfo.Rooms[selectedRoom].roomName;
 		}
-		m_LeaderboardGUI.roomName.text = termTranslation;
+		m_LeaderboardGUI.roomName.text = roomName;
 	}
 
 	private void LoadRoomLeaderboardData()
@@ -1033,7 +1033,7 @@ public class EconomicGUI : MonoBehaviour
 	public void OnOpenCredits()
 	{
 		m_SettingsGUI.credits.SetActive(true);
-		m_SelectedOnClose2 = EventSystem.current.currentSelectedGameObject;
+		m_SelectedOnCloseCredits = EventSystem.current.currentSelectedGameObject;
 		EventSystem.current.SetSelectedGameObject(m_SettingsGUI.creditsDefaultSelected);
 		SoundController.Instance.Play_SoundClick();
 	}
@@ -1041,7 +1041,7 @@ public class EconomicGUI : MonoBehaviour
 	public void OnCloseCredits()
 	{
 		m_SettingsGUI.credits.SetActive(false);
-		EventSystem.current.SetSelectedGameObject(m_SelectedOnClose2);
+		EventSystem.current.SetSelectedGameObject(m_SelectedOnCloseCredits);
 		SoundController.Instance.Play_SoundClick();
 	}
 
@@ -1089,28 +1089,25 @@ public class EconomicGUI : MonoBehaviour
 
 	public void Hide()
 	{
-		GameObject[] hideShowElements = m_HideShowElements;
-		foreach (GameObject gameObject in hideShowElements)
+		foreach (GameObject element in m_HideShowElements)
 		{
-			gameObject.SetActive(false);
+			element.SetActive(false);
 		}
 	}
 
 	public void HideTopElements()
 	{
-		GameObject[] hideShowTopElements = m_HideShowTopElements;
-		foreach (GameObject gameObject in hideShowTopElements)
+		foreach (GameObject element in m_HideShowTopElements)
 		{
-			gameObject.SetActive(false);
+			element.SetActive(false);
 		}
 	}
 
 	public void Show()
 	{
-		GameObject[] hideShowElements = m_HideShowElements;
-		foreach (GameObject gameObject in hideShowElements)
+		foreach (GameObject element in m_HideShowElements)
 		{
-			gameObject.SetActive(true);
+			element.SetActive(true);
 		}
 	}
 
