@@ -104,7 +104,6 @@ public class ResumeWinnersGUI : MonoBehaviour
     private string BuildMoreWinners(Dictionary<string, int> gameWinnersDictionary)
     {
         List<string> names = new List<string>(gameWinnersDictionary.Keys);
-        _ = names.Count;
         string playersText = "";
         int i = 0;
         foreach (string playerId in names)

@@ -350,7 +350,7 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 				else
 				{
 					// Call Button
-					UtilsBingo.SelectIfNotActiveSelected(m_ActiveRoom.cards[0].GetComponent<CardGUI>().GetSelectableCallButton());
+					UtilsBingo.SelectIfNotActiveSelected(m_ActiveRoom.cards[0].GetSelectableCallButton());
 				}
 				break;
 
@@ -375,7 +375,7 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 				m_RoomCommonGUI.prizesGUI.OnDaub();
 
 				// Call Button
-				UtilsBingo.SelectIfNotActiveSelected(m_ActiveRoom.cards[0].GetComponent<CardGUI>().GetSelectableCallButton());
+				UtilsBingo.SelectIfNotActiveSelected(m_ActiveRoom.cards[0].GetSelectableCallButton());
 				break;
 
 			case GameState.DoubleLine:
@@ -399,7 +399,7 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 				m_RoomCommonGUI.prizesGUI.OnDaub();
 
 				// Call Button
-				UtilsBingo.SelectIfNotActiveSelected(m_ActiveRoom.cards[0].GetComponent<CardGUI>().GetSelectableCallButton());
+				UtilsBingo.SelectIfNotActiveSelected(m_ActiveRoom.cards[0].GetSelectableCallButton());
 				break;
 
 			case GameState.Bingo:
@@ -836,7 +836,7 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 		else
 		{
 			// Call Button
-			GameObject m_CallButton = m_ActiveRoom.cards[0].GetComponent<CardGUI>().GetSelectableCallButton();
+			GameObject m_CallButton = m_ActiveRoom.cards[0].GetSelectableCallButton();
 			EventSystem.current.SetSelectedGameObject(m_CallButton);
 		}
 	}
@@ -1288,7 +1288,7 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 		// Init cards
 		for (int i = 0; i < m_NumCards; i++)
 		{
-			m_ActiveRoom.cards[i].GetComponent<CardGUI>().InitCard(cards[i], m_RoomProperties.type, m_NumCards, m_RoomProperties.tickets, ballsCalled, gameState);
+			m_ActiveRoom.cards[i].InitCard(cards[i], m_RoomProperties.type, m_NumCards, m_RoomProperties.tickets, ballsCalled, gameState);
 			m_ActiveRoom.cards[i].gameObject.SetActive(true);
 		}
 
@@ -1419,7 +1419,7 @@ public class GameGUI : MonoBehaviour, IRoomReceiver
 	{
 		if(m_SelectedOnClose == null || !m_SelectedOnClose.activeInHierarchy)
 		{
-			m_SelectedOnClose = m_ActiveRoom.cards[0].GetComponent<CardGUI>().GetSelectableCallButton();
+			m_SelectedOnClose = m_ActiveRoom.cards[0].GetSelectableCallButton();
 		}
 		if(Singleton<InfoController>.Instance.GetRoomGroup().onlyOneWinner || EventSystem.current.currentSelectedGameObject == null)
 		{

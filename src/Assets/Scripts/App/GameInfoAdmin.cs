@@ -51,7 +51,7 @@ public class GameInfoAdmin : MonoBehaviour, IRoomReceiver
         {
             for (int i = nBallsCalled; i < numbers.Count; i++)
             {
-                int ball = (int)numbers[i];
+                int ball = numbers[i];
                 m_BallsCalledText.text = numbers.Count.ToString();
                 m_LastBallCalledText.text = ball.ToString();
             }

@@ -891,7 +891,7 @@ public class PlayerController : Singleton<PlayerController>
     {
         if (UtilsBingo.IsTV()) return false;
         int time2AskAgain = (int)((BackendController.GetServerTime()).Subtract(Player.appRateLastAskedTime).TotalSeconds);
-        if ((int)Player.appRated == 0 && Player.totalGames >= InfoController.Instance.GameInfo.RateApp.games && Player.timesPlayed >= InfoController.Instance.GameInfo.RateApp.timesPlayed && time2AskAgain >= InfoController.Instance.GameInfo.RateApp.time2AskAgain)
+        if (Player.appRated == AppRated.NotYet && Player.totalGames >= InfoController.Instance.GameInfo.RateApp.games && Player.timesPlayed >= InfoController.Instance.GameInfo.RateApp.timesPlayed && time2AskAgain >= InfoController.Instance.GameInfo.RateApp.time2AskAgain)
         {
             Player.appRateLastAskedTime = BackendController.GetServerTime();
             Debug.Log("AskForRateApp true");

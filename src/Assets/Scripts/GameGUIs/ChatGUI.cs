@@ -174,15 +174,15 @@ public class ChatGUI : MonoBehaviour
         GameObject newMessage;
         if ((chatMessageType == ChatMessageType.Line) || (chatMessageType == ChatMessageType.DoubleLine) || (chatMessageType == ChatMessageType.Bingo))
         {
-            newMessage = (GameObject)Instantiate(m_ChatCallPrefab, m_ChatContent.transform.position, Quaternion.identity);
+            newMessage = Instantiate(m_ChatCallPrefab, m_ChatContent.transform.position, Quaternion.identity);
         }
         else if (chatMessageType == ChatMessageType.Sticker)
         {
-            newMessage = (GameObject)Instantiate(m_ChatStickerPrefab, m_ChatContent.transform.position, Quaternion.identity);
+            newMessage = Instantiate(m_ChatStickerPrefab, m_ChatContent.transform.position, Quaternion.identity);
         }
         else
         {
-            newMessage = (GameObject)Instantiate(m_ChatMessagePrefab, m_ChatContent.transform.position, Quaternion.identity);
+            newMessage = Instantiate(m_ChatMessagePrefab, m_ChatContent.transform.position, Quaternion.identity);
         }
 
 
