@@ -147,10 +147,10 @@ public class PlayersGUI : MonoBehaviour {
 
     private void DeleteAllPlayers()
     {
-        foreach (string socialCode in new List<string>(playerItems.Keys))
+        foreach (string playerId in new List<string>(playerItems.Keys))
         {
-            var playerItem = playerItems[socialCode];
-            playerItems.Remove(socialCode);
+            var playerItem = playerItems[playerId];
+            playerItems.Remove(playerId);
             Destroy(playerItem);
         }
     }

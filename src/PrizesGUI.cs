@@ -95,7 +95,7 @@ public class PrizesGUI : MonoBehaviour {
         }
         else
         {
-            GameObject _GameObject = (GameObject)Instantiate(prizeItemPrefab);
+            GameObject _GameObject = Instantiate(prizeItemPrefab);
             _GameObject.transform.SetParent(gameObject.transform, true);
             RectTransform _Rect = _GameObject.GetComponent<RectTransform>();
             _Rect.localScale = new Vector3(1f, 1f, 1f);

@@ -205,12 +205,12 @@ public class FacebookController {
 						}
 						if ( result.ResultDictionary != null && result.ResultDictionary.ContainsKey("to") ) {
 							Debug.Log("OnFriends result to " + result.ResultDictionary["to"]);
-							string[] f = ((string)result.ResultDictionary["to"]).Split(',');
-							Debug.Log("OnFriends result to List " + f.Length );
-							foreach( String id in f ) {
+							string[] friendIds = ((string)result.ResultDictionary["to"]).Split(',');
+							Debug.Log("OnFriends result to List " + friendIds.Length );
+							foreach( String id in friendIds ) {
 								Debug.Log("Friend " + id);
 							}
-							BingoAnalytics.TrackEventAppRequest(f.Length, f);
+							BingoAnalytics.TrackEventAppRequest(friendIds.Length, friendIds);
 							callback();
 						}
 					}

@@ -105,9 +105,9 @@ public class RewardedActionsController : Singleton<RewardedActionsController>
 			break;
 
 			case ActionType.CompleteCollections:
-			int t = Singleton<PlayerController>.Instance.GetNumCollectionsCompleted();
-			progressDictionary[_Action.code]= t.ToString()+"/"+_Action.number.ToString();
-			if (t>=_Action.number)
+			int collectionsCompleted = Singleton<PlayerController>.Instance.GetNumCollectionsCompleted();
+			progressDictionary[_Action.code]= collectionsCompleted.ToString()+"/"+_Action.number.ToString();
+			if (collectionsCompleted>=_Action.number)
 			{
 				SetActionDone(_Action.code);
 			}

@@ -24,12 +24,10 @@ public class InfoController : Singleton<InfoController> {
     }
 
     private void Awake() {
-        string f = readFromResouces("Info/GameInfo_v00002");
-        GameInfo = Info<GameInfo>.LoadFromJson(f);
+        GameInfo = Info<GameInfo>.LoadFromJson(readFromResouces("Info/GameInfo_v00002"));
         global::GameInfo.CompleteGameInfo(GameInfo);
 
-        string e = readFromResouces("Info/EconomyInfo_v00002");
-        EconomyInfo = Info<EconomyInfo>.LoadFromJson(e);
+        EconomyInfo = Info<EconomyInfo>.LoadFromJson(readFromResouces("Info/EconomyInfo_v00002"));
 
         foreach (Booster item in GameInfo.Boosters) {
             boostersByType.Add(item.type, item);
@@ -322,8 +320,7 @@ public class InfoController : Singleton<InfoController> {
             }
         }
         for (int i = 0; i < EconomyInfo.ticketDeals.Length; i++) {
-            string id = productId;
-            if (EconomyInfo.ticketDeals[i].productid.Equals(id)) {
+            if (EconomyInfo.ticketDeals[i].productid.Equals(productId)) {
                 if (!oneTime) {
                     return "https://www.prirerix.example/luabingo/opengraph/" + EconomyInfo.ticketDeals[i].facebook;
                 } else {

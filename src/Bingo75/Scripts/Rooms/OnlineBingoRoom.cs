@@ -29,9 +29,9 @@ public abstract class OnlineBingoRoom<T> : BingoRoom<T> where T : MonoBehaviour
         this._MultiplayerController.ChangePlayerLevel(level);
     }
 
-    public override void BuyCards(string playerId, int ncards, bool canRepitNumbers)
+    public override void BuyCards(string playerId, int ncards, bool noRepitNumbers)
     {
-        Card[] cards = this.NewCards(ncards, canRepitNumbers, Singleton<PlayerController>.Instance.Player.tutorial);
+        Card[] cards = this.NewCards(ncards, noRepitNumbers, Singleton<PlayerController>.Instance.Player.tutorial);
         for (int i = 0; i < cards.Length; i++) {
             cards[i].putInitialChests(this.roomProperties.pchests);
         }

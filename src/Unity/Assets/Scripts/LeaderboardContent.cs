@@ -82,12 +82,12 @@ public class LeaderboardContent : MonoBehaviour
             }
             i++;
             Debug.Log("Player: " + player.DisplayName + " " + player.PlayFabId + " " + player.Profile.AvatarUrl);
-            object ticketRewards = "";
+            string ticketRewards = "";
             if (!isFriends && !isRoom)
             {
                 ticketRewards = "+" + Singleton<InfoController>.Instance.GetLeaderboardReward(player.Position + 1);
             }            
-            AddLeaderBoardItem("#" + (player.Position + 1), GetPlayerName(player.DisplayName), player.StatValue.ToString(),ticketRewards.ToString(), player.Profile.AvatarUrl);
+            AddLeaderBoardItem("#" + (player.Position + 1), GetPlayerName(player.DisplayName), player.StatValue.ToString(),ticketRewards, player.Profile.AvatarUrl);
         }
     }
     private void AddLeaderBoardItem(string position, string playerName, string coins, string tickets, string AvatarUrl)
