@@ -35,15 +35,15 @@ public static class Commands
                 case "show":
                     return "scene " + EngineHost.SceneName + "\n" + EngineHost.Describe();
                 case "server":
-                    bool ack = words[1] == "ack" || words[1] == "join";
-                    string[] parts = line.Trim().Split(' ', ack ? 4 : 3, StringSplitOptions.RemoveEmptyEntries);
-                    string json = parts.Length == (ack ? 4 : 3) ? parts[parts.Length - 1].Trim() : "";
+                    bool hasSubcommand = words[1] == "ack" || words[1] == "join";
+                    string[] parts = line.Trim().Split(' ', hasSubcommand ? 4 : 3, StringSplitOptions.RemoveEmptyEntries);
+                    string json = parts.Length == (hasSubcommand ? 4 : 3) ? parts[parts.Length - 1].Trim() : "";
                     if (words[1] == "join")
                     {
                         GameServer.Join(parts[2], json);
                         return Frame("server sends " + parts[2] + " to the next socket that joins a room");
                     }
-                    if (ack)
+                    if (hasSubcommand)
                     {
                         GameServer.Ack(parts[2], json);
                         return Frame("server acks the next " + parts[2] + " with " + (json.Length > 0 ? json : "no error"));

@@ -137,8 +137,7 @@ namespace UnityEngine
                 catch (Exception e) { Debug.LogException(e); }
             }
 
-            List<MonoBehaviour> behaviours = LiveBehaviours();
-            foreach (MonoBehaviour mb in behaviours)
+            foreach (MonoBehaviour mb in LiveBehaviours())
             {
                 if (mb.m_Destroyed || mb.m_Started || !mb.m_Awoken || !mb.isActiveAndEnabled) continue;
                 mb.m_Started = true;
