@@ -75,19 +75,6 @@ public class SocialChatGUI : MonoBehaviour, IRoomReceiver
 
     public void OnGameState(GameState gameState, string userId)
     {
-        if (gameState == GameState.WaitingNextGame || gameState == GameState.Waiting || gameState == GameState.EndGame)
-        {
-            if (roomProperties.online)
-            {
-                _ = PlayerController.Instance.Player.tutorial;
-            }
-
-            if (!roomProperties.online)
-            {
-                _ = PlayerController.Instance.Player.tutorial;
-            }
-        }
-
         Color color = GetPlayerColor(userId);
         if (gameState == GameState.Line)
         {
